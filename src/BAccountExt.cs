@@ -1,0 +1,51 @@
+using AlvinixLicensing;
+using PX.Data;
+using PX.Objects.GL;
+using PX.Objects.GL.FinPeriods.TableDefinition;
+using PX.Objects.GL.FinPeriods;
+using PX.Objects;
+using PX.Objects.CS;
+using System;
+using PX.Objects.CR;
+using PX.Data.BQL;
+using PX.Data.BQL.Fluent;
+using PX.Objects.CR.MassProcess;
+
+namespace bridaZo
+{
+    /// <summary>
+    /// Adds sync fields to BAccount records so each account can be flagged for sync and remember
+    /// when it last synced.
+    /// </summary>
+    public class BAccountExt : PXCacheExtension<BAccount>
+    {
+        #region Custom Fields
+        #region Synch Flag
+
+        /// <summary>
+        /// Nullable bool stored in its own column; a null value is neither flagged nor unflagged.
+        /// </summary>
+        [PXDBBool]
+        [PXUIField(DisplayName = "Synch Flag")]
+        public virtual bool? UsrCWCCSynchFlag { get; set; }
+        /// <summary>
+        /// The BQL field class lets queries filter accounts by the sync flag.
+        /// </summary>
+        public abstract class usrCWCCSynchFlag : PX.Data.BQL.BqlBool.Field<usrCWCCSynchFlag> { }
+
+        #endregion
+
+        #region LastSynch
+
+        /// <summary>
+        /// Stores a date only, so two syncs on the same day keep the same value.
+        /// </summary>
+        [PXDBDate()]
+        [PXUIField(DisplayName = "LastSynch")]
+        public virtual DateTime? UsrCWCCLastSynch { get; set; }
+        public abstract class usrCWCCLastSynch : PX.Data.BQL.BqlDateTime.Field<usrCWCCLastSynch> { }
+
+        #endregion
+        #endregion
+    }
+}
