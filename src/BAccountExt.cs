@@ -1,15 +1,12 @@
 using AlvinixLicensing;
 using PX.Data;
 using PX.Objects.GL;
-using PX.Objects.GL.FinPeriods.TableDefinition;
-using PX.Objects.GL.FinPeriods;
 using PX.Objects;
 using PX.Objects.CS;
 using System;
 using PX.Objects.CR;
 using PX.Data.BQL;
 using PX.Data.BQL.Fluent;
-using PX.Objects.CR.MassProcess;
 
 namespace bridaZo
 {

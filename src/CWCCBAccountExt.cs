@@ -35,5 +35,16 @@ namespace bridaZo
 		public abstract class usrCWCCLastSynch : PX.Data.BQL.BqlDateTime.Field<usrCWCCLastSynch> { }
 
         #endregion
+
+		#region UsrCWCCDFromConcur
+		/// <summary>
+		/// Set for an account that came from Concur; the last synch is stamped only on the others.
+		/// </summary>
+		[PXDBBool()]
+		[PXDefault(false, PersistingCheck = PXPersistingCheck.Nothing)]
+		[PXUIField(DisplayName = "From Concur")]
+		public bool? UsrCWCCDFromConcur { get; set; }
+		public abstract class usrCWCCDFromConcur : PX.Data.BQL.BqlBool.Field<usrCWCCDFromConcur> { }
+		#endregion
     }
 }

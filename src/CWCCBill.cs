@@ -2,14 +2,8 @@ using System;
 using PX.Data;
 using PX.Data.BQL;
 using PX.Data.BQL.Fluent;
-using PX.Data.ReferentialIntegrity.Attributes;
-using PX.Objects.Common;
-using PX.Objects.Common.Attributes;
 using PX.Objects.GL;
 using PX.Objects.CS;
-using PX.Objects.SO;
-using PX.TM;
-using PX.Metadata;
 namespace bridaZo
 {
     /// <summary>

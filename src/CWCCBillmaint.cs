@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PX.Data;
 using PX.Objects.AP;
-using PX.Objects.IN;
 using PX.Objects.CS;
 using PX.Objects.EP;
 using PX.Objects.CR;

@@ -1,6 +1,5 @@
 using PX.Data;
 using PX.Objects.AP;
-using PX.Objects.IN;
 using PX.Objects.CS;
 using PX.Objects.EP;
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Alvinix.Utilities.Licensing;
-using Alvinix.Utilities.Licensing.Acumatica;
 using PX.Common;
 using PX.Data;
-using PX.Data.Api;
 using PX.Data.BQL;
 using PX.Data.BQL.Fluent;
 using PX.Objects.AP;

@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Alvinix.Utilities.Licensing;
-using Alvinix.Utilities.Licensing.Acumatica;
 using PX.Data;
-using PX.Data.Api;
 using PX.SM;
 
 namespace bridaZo {

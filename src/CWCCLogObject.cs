@@ -1,8 +1,6 @@
 using PX.Data;
 using PX.Data.BQL;
-using PX.Common.Collection;
 using PX.Data.BQL.Fluent;
-using PX.Data.ReferentialIntegrity.Attributes;
 using PX.SM;
 
 namespace bridaZo

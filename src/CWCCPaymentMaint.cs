@@ -2,16 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using PX.Objects.GL;
-using PX.Objects.CM;
 using PX.Objects.AP;
-using PX.Objects.AP.Standalone;
 using PX.Objects.CR;
 using PX.Objects.CT;
 using PX.Data;
 using PX.Data.BQL;
 using PX.Data.BQL.Fluent;
 using PX.Objects.PM;
-using PX.Objects.GL.FinPeriods;
 
 namespace bridaZo
 {

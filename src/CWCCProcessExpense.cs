@@ -8,9 +8,7 @@ using PX.Data.BQL;
 using PX.Data.BQL.Fluent;
 using PX.Objects.GL;
 using PX.Objects.AP;
-using PX.Objects.IN;
 using PX.Objects.CA;
-using PX.Objects.PO;
 using PX.Objects.EP;
 
 namespace bridaZo

@@ -5,11 +5,9 @@ using PX.Data;
 using PX.Data.BQL;
 using PX.Data.BQL.Fluent;
 using PX.Objects.CS;
-using PX.Common.Collection;
 using PX.Objects.AP;
 using System.ComponentModel;
 using PX.Common;
-using PX.Objects.AP.Standalone;
 using PX.Objects.GL;
 using PX.Objects.EP;
 

@@ -12,7 +12,6 @@ using PX.Objects.CR;
 using PX.Objects.EP;
 using PX.Objects.PM;
 using PX.SM;
-using PX.Objects.IN;
 
 namespace bridaZo
 {

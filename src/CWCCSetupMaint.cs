@@ -5,9 +5,6 @@ using PX.Data.BQL.Fluent;
 using PX.Common;
 using System.Collections.Generic;
 using PX.Objects.AP;
-using PX.Objects.Extensions.MultiCurrency;
-using PX.Objects.PO;
-using PX.Objects.CM;
 using PX.Objects.CR;
 
 

@@ -20,12 +20,9 @@ using System.Linq;
 using System.Text;
 using PX.Objects.EP;
 using PX.Objects.GL;
-using PX.Objects.IN;
 using PX.Objects.AR;
 using PX.Objects.AP;
 using PX.Objects.PM;
-using PX.Objects.SO;
-using PX.Data.WorkflowAPI;
 
 namespace bridaZo
 {
