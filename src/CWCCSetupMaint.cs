@@ -62,6 +62,7 @@ namespace bridaZo
                         if (!string.IsNullOrEmpty(newRefreshToken))
                         {
                             graphSetupMaint.CWSetup.Current.RefreshToken = newRefreshToken;
+                            graphSetupMaint.CWSetup.Update(graphSetupMaint.CWSetup.Current);
                             // These calls act on the outer graph's cache and row captured before
                             // the operation, not on graphSetupMaint's.
                             PXDBCryptStringAttribute.SetDecrypted<CWCCSetup.clientSecret>(configCache, config, false);

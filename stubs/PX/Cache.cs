@@ -55,9 +55,17 @@ namespace PX.Data
         Item Tracked(object row) => items.FirstOrDefault(i => ReferenceEquals(i.Row, row))
             ?? items.FirstOrDefault(i => Info.KeyOf(i.Row) == Info.KeyOf(row));
 
-        void Track(object row, PXEntryStatus status) => items.Add(new Item { Row = row, Status = status, Last = Info.Values(row, false) });
+        Item Track(object row, PXEntryStatus status, Dictionary<string, object> last = null)
+        {
+            var it = new Item { Row = row, Status = status, Last = last ?? Info.Values(row, false) };
+            items.Add(it);
+            return it;
+        }
 
-        /// <summary>Stored rows (as cached where the cache holds them) and inserted ones, without deleted ones.</summary>
+        /// <summary>
+        /// Stored rows, read anew (raising RowSelecting) unless the cache holds a change of them, and
+        /// inserted rows; deleted ones are left out.
+        /// </summary>
         internal List<object> AllRows()
         {
             var rows = new List<object>();
@@ -68,7 +76,6 @@ namespace PX.Data
                 if (it == null)
                 {
                     var row = Info.Materialize(r.Values);
-                    Track(row, PXEntryStatus.Notchanged);
                     Graph.Raise("RowSelecting", this, row);
                     rows.Add(row);
                 }
@@ -120,20 +127,23 @@ namespace PX.Data
             return row;
         }
 
-        /// <summary>Finds the row by key (in the cache, else in the store) and gives it the values of the row passed.</summary>
+        /// <summary>
+        /// Updates the cached row with the values of the row passed; a row read from the store and not
+        /// cached yet is taken into the cache as it is. A row not stored at all is inserted.
+        /// </summary>
         public object Update(object row)
         {
             var it = Tracked(row);
-            if (it == null || it.Status == PXEntryStatus.Deleted)
+            if (it == null)
             {
-                var stored = Locate(row);
+                var stored = PXDatabase.Find(GetItemType(), Info.KeyOf(row));
                 if (stored == null) return Insert(row);
-                it = Tracked(stored);
+                it = Track(row, PXEntryStatus.Notchanged, stored.Values);
             }
             if (!ReferenceEquals(it.Row, row))
                 foreach (var f in Info.Fields) Info.Set(it.Row, f, Info.Get(row, f));
             var old = Info.Materialize(it.Last);
-            if (it.Status == PXEntryStatus.Notchanged) it.Status = PXEntryStatus.Updated;
+            if (it.Status == PXEntryStatus.Notchanged || it.Status == PXEntryStatus.Deleted) it.Status = PXEntryStatus.Updated;
             it.Last = Info.Values(it.Row, false);
             Current = it.Row;
             Graph.Raise("RowUpdated", this, it.Row, old);
@@ -142,16 +152,17 @@ namespace PX.Data
 
         public object Delete(object row)
         {
-            var found = Locate(row);
-            if (found == null) return null;
-            var it = Tracked(found);
+            var it = Tracked(row);
+            if (it == null)
+            {
+                if (Locate(row) == null) return null;
+                it = Track(row, PXEntryStatus.Notchanged);
+            }
             if (it.Status == PXEntryStatus.Inserted) items.Remove(it);
             else it.Status = PXEntryStatus.Deleted;
-            if (ReferenceEquals(Current, found)) Current = null;
-            return found;
+            if (ReferenceEquals(Current, it.Row)) Current = null;
+            return it.Row;
         }
-
-        public PXEntryStatus GetStatus(object row) => Tracked(row)?.Status ?? PXEntryStatus.Notchanged;
 
         public virtual void Clear()
         {
@@ -187,15 +198,9 @@ namespace PX.Data
                     var stored = PXDatabase.Find(type, info.KeyOf(it.Last));
                     if (stored != null) stored.Values = info.Values(it.Row);
                 }
-                else if (operation == PXDBOperation.Delete && it.Status == PXEntryStatus.Deleted)
-                {
-                    PXDatabase.Remove(type, info.KeyOf(it.Row));
-                    items.Remove(it);
-                    continue;
-                }
+                else if (operation == PXDBOperation.Delete && it.Status == PXEntryStatus.Deleted) PXDatabase.Remove(type, info.KeyOf(it.Row));
                 else continue;
-                it.Status = PXEntryStatus.Notchanged;
-                it.Last = info.Values(it.Row, false);
+                items.Remove(it);
             }
         }
 

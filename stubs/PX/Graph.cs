@@ -235,6 +235,8 @@ namespace PX.Data
             Delegate != null ? ((IEnumerable)PXGraph.Invoke(Delegate, Graph)).Cast<object>().ToList()
             : BqlQuery.Of(Command).Run(Graph, args, extra);
 
+        public List<object> SelectMulti(params object[] parameters) => Rows(parameters);
+
         public object CurrentObject
         {
             get
@@ -455,6 +457,8 @@ namespace PX.Data
                 results[graph] = e;
             }
         }
+
+        public static void ClearStatus(object key) => results.Remove(key);
 
         public static PXLongRunStatus GetStatus(object key, out TimeSpan timespent, out Exception message)
         {
