@@ -74,6 +74,7 @@ namespace bridaZo {
         // Only inserts are persisted here, so the deletions made in the loop above stay in the
         // cache until a normal save.
         Extracts.Cache.Persist(PXDBOperation.Insert);
+        CreateInstance<CWCCFieldNameEntry>().AddDefaults();
       }
     }
 

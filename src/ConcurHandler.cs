@@ -1241,7 +1241,7 @@ namespace bridaZo
                                 newLine.SubAccount = Common.ReturnXrefValue(ccBillMaint, "SUBACCOUNT", newLine.SubAccount);
                                 newLine.CustomApproval = safeField(f1[getFieldNbrFromMapping(fieldMappings, "CustomApproval", upb)], 50, verbose);
                                 newLine.Project = safeField(f1[getFieldNbrFromMapping(fieldMappings, "Project", upb)], 30, verbose);
-                                newLine.Project = safeField(f1[getFieldNbrFromMapping(fieldMappings, "ProjectTask", upb)], 30, verbose);
+                                newLine.ProjectTask = safeField(f1[getFieldNbrFromMapping(fieldMappings, "ProjectTask", upb)], 30, verbose);
                                 newLine = ccBillMaint.Lines.Insert(newLine);
                                 HasLine = true;
                             }
@@ -1342,10 +1342,9 @@ namespace bridaZo
                     if (lc != 1 && line.Length > 100)
                     {
                         string cleaned = cleanLine(line);
-                        // Regex.Split treats the delimiter as a pattern, unlike the
-                        // single-character split used for bills and payments. A delimiter with
-                        // regex meaning, such as "|", does not split literally here.
-                        var f1 = Regex.Split(cleaned, delim);
+                        // The delimiter is escaped, so one with regex meaning, such as "|", splits
+                        // literally.
+                        var f1 = Regex.Split(cleaned, Regex.Escape(delim));
                         var upb = f1.GetUpperBound(0);
                         if (upb == ExFields)
                         {
@@ -1414,7 +1413,7 @@ namespace bridaZo
                             newLine.SubAccount = safeField(f1[getFieldNbrFromMapping(fieldMappings, "SubAccount", upb)], 50, verbose);
                             newLine.CustomApproval = safeField(f1[getFieldNbrFromMapping(fieldMappings, "CustomApproval", upb)], 100, verbose);
                             newLine.Project = safeField(f1[getFieldNbrFromMapping(fieldMappings, "Project", upb)], 30, verbose);
-                            newLine.Project = safeField(f1[getFieldNbrFromMapping(fieldMappings, "ProjectTask", upb)], 30, verbose);
+                            newLine.ProjectTask = safeField(f1[getFieldNbrFromMapping(fieldMappings, "ProjectTask", upb)], 30, verbose);
                             newLine = ccExpMaint.Lines.Insert(newLine);
                         }
                         else

@@ -229,7 +229,12 @@ namespace PX.Data
         public bool FirstRowIsCurrent { get; set; } = true;
         public abstract PXCache Cache { get; }
         internal virtual Type Command => GetType();
-        internal virtual void Init(PXGraph graph, string name) { Graph = graph; Name = name; }
+        internal virtual void Init(PXGraph graph, string name)
+        {
+            Graph = graph;
+            Name = name;
+            _ = Cache;
+        }
 
         internal List<object> Rows(object[] args, params Tuple<Type, object>[] extra) =>
             Delegate != null ? ((IEnumerable)PXGraph.Invoke(Delegate, Graph)).Cast<object>().ToList()

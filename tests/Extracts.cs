@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PX.Data;
+
+namespace bridaZo.Tests
+{
+    /// <summary>Extract maps as a user sets them, and extract files laid out by their field maps.</summary>
+    public static class Extracts
+    {
+        /// <summary>Loads the default maps, points one at a Concur extract and maps each of its field names to a column.</summary>
+        public static string[] Map(string synchObject, string concurExtract, Action<CWCCExtractMap> set = null)
+        {
+            var g = PXGraph.CreateInstance<CWCCExtractMapEntry>();
+            g.loaddefaults.Press();
+            var fields = PXSelect<CWCCFieldNames>.Select(g).RowCast<CWCCFieldNames>().Where(n => n.SynchObject == synchObject).Select(n => n.AcuFieldName).ToArray();
+            g.Extracts.Current = g.Extracts.Select().RowCast<CWCCExtractMap>().Single(m => m.SynchObject == synchObject);
+            g.Extracts.Current.ConcurExtract = concurExtract;
+            g.Extracts.Current.ExpectedFieldCount = fields.Length - 1;
+            set?.Invoke(g.Extracts.Current);
+            g.Extracts.Update(g.Extracts.Current);
+            for (int i = 0; i < fields.Length; i++)
+                g.Mappings.Insert(new CWCCExtractFieldMaps { AcuFieldName = fields[i], FileFieldNbr = i });
+            g.Actions.PressSave();
+            return fields;
+        }
+
+        /// <summary>A header line, then a line for each row; a field not given holds its own name.</summary>
+        public static byte[] File(string[] fields, string first, params Dictionary<string, string>[] rows) =>
+            System.Text.Encoding.UTF8.GetBytes(string.Join("\n", new[] { first }.Concat(rows.Select(r => Line(fields, r)))) + "\n");
+
+        public static string Line(string[] fields, Dictionary<string, string> row) =>
+            string.Join("|", fields.Select(f => row.TryGetValue(f, out var v) ? v : f));
+    }
+}
