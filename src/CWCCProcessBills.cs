@@ -70,7 +70,7 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 
 		if (graph.Setup.Current.InvoiceTarget == "BILLCHECK" && graph.Setup.Current.EnableBillDownload == true)
         {
-            graph.ConcurService.GetBills();
+            bills = graph.ConcurService.GetBills();
         }
 		else
 		{

@@ -93,15 +93,14 @@ namespace bridaZo
 			// stored payments are processed afterwards either way.
 			if (processpmts.Setup.Current.InvoiceTarget != "OFF" && processpmts.Setup.Current.EnableCheckDownload == true)
 			{
-				processpmts.ConcurService.GetPayments();
+				pmts = processpmts.ConcurService.GetPayments();
 			}
 			else
 			{
 				CWCCLogEntry.AddLog("ProcPmts", "Concur Check Files not downloaded due to preferences", "I", "CHECK");
 			}
 
-			// pmts is still empty here, so this always logs zero; the payments actually processed
-			// come from GetPmtsToReprocess below.
+			// The payments processed come from GetPmtsToReprocess below, not from this list.
 			CWCCLogEntry.AddLog("ProcPmts", pmts.Count.ToString() + " Concur Payment Files downloaded", "I", "CHECK");
 			pmts.Clear();
 

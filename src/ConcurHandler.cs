@@ -1233,7 +1233,7 @@ namespace bridaZo
                                 newLine.JournalAccountCode = Common.ReturnXrefValue(ccBillMaint, "ACCOUNT", newLine.JournalAccountCode);
                                 newLine.JournalAmount = safeField(f1[getFieldNbrFromMapping(fieldMappings, "JournalAmount", upb)], 50, verbose);
                                 newLine.JournalGrossAmount = safeField(f1[getFieldNbrFromMapping(fieldMappings, "JournalGrossAmount", upb)], 50, verbose);
-                                newLine.Drcr = safeField(f1[getFieldNbrFromMapping(fieldMappings, "Drcr", upb)], 10, verbose);
+                                newLine.Drcr = safeField(f1[getFieldNbrFromMapping(fieldMappings, "DRCR", upb)], 10, verbose);
                                 newLine.EmployeeID = safeField(f1[getFieldNbrFromMapping(fieldMappings, "EmployeeID", upb)], 50, verbose);
                                 newLine.EmployeeFirstName = safeField(f1[getFieldNbrFromMapping(fieldMappings, "EmployeeFirstName", upb)], 50, verbose);
                                 newLine.EmployeeLastName = safeField(f1[getFieldNbrFromMapping(fieldMappings, "EmployeeLastName", upb)], 50, verbose);

@@ -31,5 +31,16 @@ namespace bridaZo.Tests
 
         public static string Line(string[] fields, Dictionary<string, string> row) =>
             string.Join("|", fields.Select(f => row.TryGetValue(f, out var v) ? v : f));
+
+        /// <summary>A cross-reference map of one type, with its details, saved through its screen.</summary>
+        public static void CrossRef(string mapType, Action<CWCCCrossRefHdr> set, params (string Value, string Mapped)[] values)
+        {
+            var g = PXGraph.CreateInstance<CWCCCrossRefMaint>();
+            var hdr = new CWCCCrossRefHdr { MapType = mapType };
+            set?.Invoke(hdr);
+            g.CrossRefHdr.Insert(hdr);
+            foreach (var v in values) g.CrossRefDet.Insert(new CWCCCrossRefDet { Value = v.Value, MappedValue = v.Mapped });
+            g.Actions.PressSave();
+        }
     }
 }
