@@ -13,7 +13,7 @@ namespace bridaZo.Tests
 {
     public class BillTests : HostTest
     {
-        static Dictionary<string, string> Row(string request, string vendor, string amount, string drcr = "DR", string account = "6000") =>
+        internal static Dictionary<string, string> Row(string request, string vendor, string amount, string drcr = "DR", string account = "6000") =>
             new Dictionary<string, string>
             {
                 ["RequestID"] = request, ["RequestKey"] = "K" + request, ["VendorCode"] = vendor, ["VendorInvoiceNbr"] = "INV-" + request, ["InvoiceDate"] = "2026-03-15",
@@ -21,7 +21,7 @@ namespace bridaZo.Tests
                 ["LineItemDescription"] = request + " " + amount,
             };
 
-        static string[] Prepare(Concur concur, System.Action<CWCCExtractMap> map = null, string period = "DATE")
+        internal static string[] Prepare(Concur concur, System.Action<CWCCExtractMap> map = null, string period = "DATE", System.Action<CWCCSetup> setup = null)
         {
             Store(new Numbering { NumberingID = "BILL", LastNbr = "BILL0000" });
             Store(new Account { AccountCD = "6000", Active = true });
@@ -35,12 +35,13 @@ namespace bridaZo.Tests
                 s.GetPeriodFrom = period;
                 s.PaymentMethodID = "CHECK";
                 s.CreateBillsOnHold = false;
+                setup?.Invoke(s);
             });
             return Extracts.Map("APBILL", "INV1", map);
         }
 
         static CWCCBillLines[] Lines() => Rows<CWCCBillLines>().OrderBy(l => l.LineNbr).ToArray();
-        static string Vendor(int? id) => Rows<Vendor>().Single(v => v.BAccountID == id).AcctCD;
+        internal static string Vendor(int? id) => Rows<Vendor>().Single(v => v.BAccountID == id).AcctCD;
 
         [Fact]
         public void ProcessBillsStagesInvoiceJobsAndWritesAnAPBillPerRequestAndVendor()
