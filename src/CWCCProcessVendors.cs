@@ -157,12 +157,11 @@ namespace bridaZo
                     break;
                 // For Class and Not Class, VendorClassID from setup is the only parameter.
                 case "Class":
-                    // Or is listed before And, so the grouping of the class test against the two
-                    // date conditions depends on how BQL nests them. Check the generated SQL
-                    // before changing this.
+                    // And binds tighter than Or, so the two date conditions are bracketed: the
+                    // class test applies to every vendor picked.
                     foreach (Vendor ven in SelectFrom<Vendor>
-                                                   .Where<Vendor.lastModifiedDateTime.IsGreater<CWCCBAccountExt.usrCWCCLastSynch>
-                                                           .Or<CWCCBAccountExt.usrCWCCLastSynch.IsNull>
+                                                   .Where<Brackets<Vendor.lastModifiedDateTime.IsGreater<CWCCBAccountExt.usrCWCCLastSynch>
+                                                           .Or<CWCCBAccountExt.usrCWCCLastSynch.IsNull>>
                                                            .And<Vendor.vendorClassID.IsEqual<P.AsString>>>
                                                  .View.Select(graph, graph.Setup.Current.VendorClassID))
                     {                       
@@ -171,8 +170,8 @@ namespace bridaZo
                     break;
                 case "Not Class":
                     foreach (Vendor ven in SelectFrom<Vendor>
-                                                   .Where<Vendor.lastModifiedDateTime.IsGreater<CWCCBAccountExt.usrCWCCLastSynch>
-                                                           .Or<CWCCBAccountExt.usrCWCCLastSynch.IsNull>
+                                                   .Where<Brackets<Vendor.lastModifiedDateTime.IsGreater<CWCCBAccountExt.usrCWCCLastSynch>
+                                                           .Or<CWCCBAccountExt.usrCWCCLastSynch.IsNull>>
                                                            .And<Vendor.vendorClassID.IsNotEqual<P.AsString>>>
                                                  .View.Select(graph, graph.Setup.Current.VendorClassID))
                     {                      
@@ -183,8 +182,8 @@ namespace bridaZo
                 // are left out.
                 case "Flagged":
                     foreach (Vendor ven in SelectFrom<Vendor>
-                                                   .Where<Vendor.lastModifiedDateTime.IsGreater<CWCCBAccountExt.usrCWCCLastSynch>
-                                                           .Or<CWCCBAccountExt.usrCWCCLastSynch.IsNull>
+                                                   .Where<Brackets<Vendor.lastModifiedDateTime.IsGreater<CWCCBAccountExt.usrCWCCLastSynch>
+                                                           .Or<CWCCBAccountExt.usrCWCCLastSynch.IsNull>>
                                                            .And<CWCCBAccountExt.usrCWCCSynchFlag.IsEqual<True>>>
                                                  .View.Select(graph))
                     {                       

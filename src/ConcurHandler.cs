@@ -1471,7 +1471,7 @@ namespace bridaZo
             }
             var gl = graphVendMaint.GetExtension<VendorMaint.DefLocationExt>();
             PX.Objects.CR.Standalone.Location location = gl.DefLocation.SelectSingle();
-            Location vendorMainLocation = Location.PK.Find(graphVendMaint, location.BAccountID, location.LocationID);
+            Location vendorMainLocation = Location.PK.Find(graphVendMaint, location?.BAccountID, location?.LocationID);
             if (vendorMainLocation == null || vendorMainLocation.LocationID == null)
             {
                 CWCCLogEntry.AddLog("createVendorJSON", "Location record not found - cant synch vendor: " + ((BAccount)vendor).AcctCD, "E", "VENDSYNCH");

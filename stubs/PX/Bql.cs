@@ -147,6 +147,7 @@ namespace PX.Data
                 if (a.Length == 3) Items(a[2], Def(a[2]) == typeof(Or<,>) || Def(a[2]) == typeof(Or<,,>) || Def(a[2]) == typeof(Or<>), items);
             }
             else if (d == typeof(And<>) || d == typeof(Or<>)) items.Add(Tuple.Create(or, Condition(a[0])));
+            else if (d == typeof(Brackets<>)) items.Add(Tuple.Create(or, Condition(t)));
             else if (d == typeof(BqlChainableConditionBase<>.And<>) || d == typeof(BqlChainableConditionBase<>.Or<>))
             {
                 Items(a[0], or, items);
