@@ -37,7 +37,6 @@ namespace PX.Data
     public class PXDBBoolAttribute : PXDBFieldAttribute { }
     public class PXBoolAttribute : PXEventSubscriberAttribute, IUnboundField { }
     public class PXDBDateAttribute : PXDBFieldAttribute { }
-    public class PXDBDecimalAttribute : PXDBFieldAttribute { public PXDBDecimalAttribute() { } public PXDBDecimalAttribute(int precision) { } }
     public class PXDBIdentityAttribute : PXDBFieldAttribute { }
     public class PXNoteAttribute : PXDBFieldAttribute
     {

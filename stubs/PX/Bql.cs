@@ -24,20 +24,15 @@ namespace PX.Data
     public sealed class Or<Field, Comparison> { }
     public sealed class Or<Field, Comparison, NextOperator> { }
     public sealed class Equal<Operand> { }
-    public sealed class NotEqual<Operand> { }
-    public sealed class Greater<Operand> { }
     public sealed class Contains<Operand> { }
     public sealed class IsNull { }
-    public sealed class IsNotNull { }
     public sealed class Match<Operand> { }
     public sealed class OrderBy<Sort> { }
     public sealed class Asc<Field> { }
     public sealed class Asc<Field, NextSort> { }
     public sealed class Desc<Field> { }
-    public sealed class Desc<Field, NextSort> { }
     public sealed class Aggregate<Function> { }
     public sealed class GroupBy<Field> { }
-    public sealed class GroupBy<Field, NextFunction> { }
     public sealed class Select<Table, Condition> { }
     public sealed class Search<Field> { }
     public sealed class Search<Field, Condition> { }
@@ -84,7 +79,6 @@ namespace PX.Data
             {
                 var left = FieldValue(Field, row);
                 if (Op == "null") return left == null;
-                if (Op == "notnull") return left != null;
                 var right = Right(c, row);
                 if (left == null || right == null) return false;
                 switch (Op)
@@ -160,8 +154,7 @@ namespace PX.Data
         {
             var d = Def(comparison);
             if (comparison == typeof(IsNull)) return new Comparison { Field = field, Op = "null" };
-            if (comparison == typeof(IsNotNull)) return new Comparison { Field = field, Op = "notnull" };
-            var op = d == typeof(Contains<>) ? "like" : d == typeof(Greater<>) ? ">" : d == typeof(NotEqual<>) ? "<>" : "=";
+            var op = d == typeof(Contains<>) ? "like" : "=";
             return new Comparison { Field = field, Op = op, Right = Operand(comparison.GetGenericArguments()[0]) };
         }
 
@@ -170,7 +163,6 @@ namespace PX.Data
             var d = Def(t);
             var a = t.GetGenericArguments();
             if (d == typeof(BqlType<,>.Field<>.IsNull)) return new Comparison { Field = a[2], Op = "null" };
-            if (d == typeof(BqlType<,>.Field<>.IsNotNull)) return new Comparison { Field = a[2], Op = "notnull" };
             var op = d == typeof(BqlType<,>.Field<>.Contains<>) ? "like" : d == typeof(BqlType<,>.Field<>.IsGreater<>) ? ">"
                 : d == typeof(BqlType<,>.Field<>.IsNotEqual<>) ? "<>" : "=";
             return new Comparison { Field = a[2], Op = op, Right = Operand(a[3]) };
@@ -204,16 +196,14 @@ namespace PX.Data
             if (d == typeof(BqlType<,>.Field<>.Asc) || d == typeof(BqlType<,>.Field<>.Desc)) Order.Add(Tuple.Create(a[2], d == typeof(BqlType<,>.Field<>.Desc)));
             else
             {
-                Order.Add(Tuple.Create(a[0], d == typeof(Desc<>) || d == typeof(Desc<,>)));
+                Order.Add(Tuple.Create(a[0], d == typeof(Desc<>)));
                 if (a.Length > 1) Sort(a[1]);
             }
         }
 
         void Grouping(Type t)
         {
-            var a = t.GetGenericArguments();
-            Group.Add(a[0]);
-            if (a.Length > 1) Grouping(a[1]);
+            Group.Add(t.GetGenericArguments()[0]);
         }
 
         public static string PropertyName(Type field) => char.ToUpperInvariant(field.Name[0]) + field.Name.Substring(1);
@@ -298,7 +288,6 @@ namespace PX.Data.BQL
             public sealed class IsGreater<TOperand> : BqlChainableConditionBase<IsGreater<TOperand>> { }
             public sealed class Contains<TOperand> : BqlChainableConditionBase<Contains<TOperand>> { }
             public sealed class IsNull : BqlChainableConditionBase<IsNull> { }
-            public sealed class IsNotNull : BqlChainableConditionBase<IsNotNull> { }
             public sealed class FromCurrent { }
             public sealed class Asc { }
             public sealed class Desc { }

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace PX.Data
 {
     public enum PXDBOperation { Select, Update, Insert, Delete }
-    public enum PXEntryStatus { Notchanged, Updated, Inserted, Deleted }
+    internal enum PXEntryStatus { Notchanged, Updated, Inserted, Deleted }
 
     public abstract class PXCacheExtension { }
     public abstract class PXCacheExtension<Table> : PXCacheExtension where Table : IBqlTable { }
@@ -40,9 +40,7 @@ namespace PX.Data
         public abstract Type GetItemType();
         internal DacInfo Info => DacInfo.Get(GetItemType());
         public bool AllowInsert { get; set; } = true;
-        public bool AllowUpdate { get; set; } = true;
         public bool AllowDelete { get; set; } = true;
-        public bool IsDirty => items.Any(i => i.Status != PXEntryStatus.Notchanged);
 
         public object Current
         {

@@ -223,7 +223,6 @@ namespace PX.Data
     public abstract class PXSelectBase
     {
         internal PXGraph Graph;
-        internal string Name;
         internal MethodInfo Delegate;
         /// <summary>Whether Current falls back to the view's first row; a document entry screen opens on a new document instead.</summary>
         public bool FirstRowIsCurrent { get; set; } = true;
@@ -232,7 +231,6 @@ namespace PX.Data
         internal virtual void Init(PXGraph graph, string name)
         {
             Graph = graph;
-            Name = name;
             _ = Cache;
         }
 
@@ -376,12 +374,10 @@ namespace PX.Data
         protected PXGraph Graph;
         internal Func<PXAdapter, IEnumerable> Handler;
         bool enabled = true;
-        public string Name { get; private set; }
 
         internal virtual void Init(PXGraph graph, string name, MethodInfo method)
         {
             Graph = graph;
-            Name = name;
             if (method != null)
                 Handler = adapter => method.GetParameters().Length == 1 ? (IEnumerable)PXGraph.Invoke(method, graph, adapter) : Run(() => PXGraph.Invoke(method, graph), adapter);
         }
@@ -504,9 +500,8 @@ namespace PX.Data
         public string Url { get; }
     }
 
-    public class PXRedirectToFileException : PXRedirectToUrlException
+    public static class PXRedirectToFileException
     {
-        public PXRedirectToFileException(Guid? fileID, bool forceDownload) : base(BuildUrl(fileID), WindowMode.New, "") { }
         public static string BuildUrl(Guid? fileID) => "~/Frames/GetFile.ashx?fileID=" + fileID;
     }
 

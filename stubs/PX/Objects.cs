@@ -27,10 +27,9 @@ namespace PX.SM
 
     public class FileInfo
     {
-        public FileInfo(string name, string comment, byte[] data) { Name = name; Comment = comment; BinData = data; }
+        public FileInfo(string name, string comment, byte[] data) { Name = name; BinData = data; }
         public Guid? UID { get; set; }
         public string Name { get; }
-        public string Comment { get; }
         public byte[] BinData { get; }
     }
 
