@@ -13,11 +13,11 @@ namespace bridaZo.Tests
 {
     public class BillTests : HostTest
     {
-        internal static Dictionary<string, string> Row(string request, string vendor, string amount, string drcr = "DR", string account = "6000") =>
+        internal static Dictionary<string, string> Row(string request, string vendor, string amount, string drcr = "DR", string account = "6000", string sub = "000") =>
             new Dictionary<string, string>
             {
                 ["RequestID"] = request, ["RequestKey"] = "K" + request, ["VendorCode"] = vendor, ["VendorInvoiceNbr"] = "INV-" + request, ["InvoiceDate"] = "2026-03-15",
-                ["JournalGrossAmount"] = amount, ["JournalAccountCode"] = account, ["DRCR"] = drcr, ["SubAccount"] = "000", ["Project"] = "", ["ProjectTask"] = "",
+                ["JournalGrossAmount"] = amount, ["JournalAccountCode"] = account, ["DRCR"] = drcr, ["SubAccount"] = sub, ["Project"] = "", ["ProjectTask"] = "",
                 ["LineItemDescription"] = request + " " + amount,
             };
 
@@ -51,7 +51,8 @@ namespace bridaZo.Tests
                 var fields = Prepare(concur);
                 Extracts.CrossRef("VENDOR", h => h.UseXRefMap = true, ("CV1", "V1"));
                 Extracts.CrossRef("ACCOUNT", h => h.StripLeftChars = 4);
-                var file = Extracts.File(fields, "header", Row("R1", "CV1", "100.00", account: "ACC-6000"), Row("R1", "CV1", "25.00", "CR", "ACC-6000"), Row("R2", "V2", "40.00", account: "ACC-6000"));
+                Extracts.CrossRef("SUBACCOUNT", h => h.AppendWith = "0");
+                var file = Extracts.File(fields, "header", Row("R1", "CV1", "100.00", account: "ACC-6000", sub: "00"), Row("R1", "CV1", "25.00", "CR", "ACC-6000", "00"), Row("R2", "V2", "40.00", account: "ACC-6000", sub: "00"));
                 concur.Job("INV1", "J1", file);
                 CWCCProcessBills.ProcBills(null);
 
@@ -60,7 +61,7 @@ namespace bridaZo.Tests
                 var maint = PXGraph.CreateInstance<CWCCBillMaint>();
                 Assert.Equal(file, new PX.SM.UploadFileMaintenance().GetFile(PXNoteAttribute.GetFileNotes(maint.Bill.Cache, bill).Single()).BinData);
                 var lines = Lines();
-                Assert.Equal(new[] { "V1|6000|202603|P", "V1|6000|202603|P", "V2|6000|202603|P" }, lines.Select(l => $"{l.VendorCode}|{l.JournalAccountCode}|{l.Period}|{l.Status}"));
+                Assert.Equal(new[] { "V1|6000|000|202603|P", "V1|6000|000|202603|P", "V2|6000|000|202603|P" }, lines.Select(l => $"{l.VendorCode}|{l.JournalAccountCode}|{l.SubAccount}|{l.Period}|{l.Status}"));
 
                 var invoices = Rows<APInvoice>().OrderBy(i => i.RefNbr).ToArray();
                 Assert.Equal(new[] { "INV-R1|V1|75.00|202603|B|False|Concur Invoice # KR1", "INV-R2|V2|40.00|202603|B|False|Concur Invoice # KR2" },

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using PX.Data;
 using PX.Objects.AP;
 using PX.Objects.CS;
@@ -18,7 +21,7 @@ namespace bridaZo.Tests
             };
 
         /// <summary>Bills R1 (V1, 100), R2 (V2, 40) and R3 (V1, 60) written by the bills job and released; then the CHECK map.</summary>
-        static string[] Prepare(Concur concur, string target = CWCCInvoiceTarget.BillCheck, bool release = true, string method = "CHECK")
+        static string[] Prepare(Concur concur, string target = CWCCInvoiceTarget.BillCheck, bool release = true, string method = "CHECK", System.Action<CWCCExtractMap> map = null)
         {
             var billFields = BillTests.Prepare(concur, setup: s =>
             {
@@ -42,7 +45,7 @@ namespace bridaZo.Tests
                 }
                 g.Actions.PressSave();
             }
-            return Extracts.Map("CHECK", "PMT1");
+            return Extracts.Map("CHECK", "PMT1", map);
         }
 
         static CWCCPaymentLines[] Lines() => Rows<CWCCPaymentLines>().OrderBy(l => l.LineNbr).ToArray();
@@ -81,8 +84,12 @@ namespace bridaZo.Tests
         {
             using (var concur = new Concur())
             {
-                var fields = Prepare(concur, CWCCInvoiceTarget.QCheck);
-                concur.Job("PMT1", "P1", Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00")));
+                var fields = Prepare(concur, CWCCInvoiceTarget.QCheck, map: m => { m.Zip = true; m.FileFilter = "pmt"; });
+                var zip = new MemoryStream();
+                using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                using (var w = new StreamWriter(archive.CreateEntry("pmt_1.txt").Open()))
+                    w.Write(Encoding.UTF8.GetString(Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00"))));
+                concur.Job("PMT1", "P1.zip", zip.ToArray());
                 CWCCProcessPayments.ProcPmts(null);
 
                 var checks = Rows<APQuickCheck>().OrderBy(c => c.RefNbr).ToArray();
@@ -92,7 +99,7 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { "INV-KR1|100.00|1", "INV-KR3|60.00|1", "INV-KR2|40.00|1" },
                     Rows<APTran>().Where(t => t.TranType == APDocType.QuickCheck && t.AccountID == account).OrderBy(t => t.RefNbr).ThenBy(t => t.LineNbr).Select(t => $"{t.TranDesc}|{t.CuryLineAmt:0.00}|{t.Qty:0}"));
                 Assert.All(Lines(), l => Assert.Equal("P", l.Status));
-                Assert.Equal("P", Rows<CWCCPayment>().Single().Status);
+                Assert.Equal("P1.zip|P", Rows<CWCCPayment>().Single().JobID + "|" + Rows<CWCCPayment>().Single().Status);
             }
         }
 

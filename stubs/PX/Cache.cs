@@ -34,7 +34,6 @@ namespace PX.Data
         static readonly ConditionalWeakTable<object, object> parents = new ConditionalWeakTable<object, object>();
         static readonly Guid user = new Guid("b5344897-037e-4d58-b5c3-1bdfd0f47bf9");
         internal readonly Dictionary<string, PXFieldState> States = new Dictionary<string, PXFieldState>(StringComparer.OrdinalIgnoreCase);
-        object current;
 
         public PXGraph Graph { get; internal set; }
         public abstract Type GetItemType();
@@ -42,11 +41,7 @@ namespace PX.Data
         public bool AllowInsert { get; set; } = true;
         public bool AllowDelete { get; set; } = true;
 
-        public object Current
-        {
-            get => current;
-            set => current = value;
-        }
+        public object Current { get; set; }
 
         public object CreateInstance() => Activator.CreateInstance(GetItemType());
 
