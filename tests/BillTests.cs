@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using PX.Data;
@@ -87,12 +85,8 @@ namespace bridaZo.Tests
                 var fields = Prepare(concur, m => { m.Zip = true; m.FileFilter = "invoice"; m.EnableMultiBranch = true; m.BranchField = 45; m.ExpectedFieldCount = 45; }, "SCREEN");
                 var branch = Store(new Branch { BranchCD = "MAIN" })[0];
                 Extracts.CrossRef("BRANCH", h => { h.UseXRefMap = true; h.OnlyProcessTheseBranches = true; }, ("B1", "MAIN"));
-                var zip = new MemoryStream();
-                using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-                    foreach (var entry in new[] { "invoice_1.txt", "notes.txt" })
-                        using (var w = new StreamWriter(archive.CreateEntry(entry).Open()))
-                            w.Write("header\n" + Extracts.Line(fields, Row("R1", "V1", "10.00")) + "|B1\n" + Extracts.Line(fields, Row("R2", "V2", "20.00")) + "|B9\n");
-                concur.Job("INV1", "J1.zip", zip.ToArray());
+                var content = "header\n" + Extracts.Line(fields, Row("R1", "V1", "10.00")) + "|B1\n" + Extracts.Line(fields, Row("R2", "V2", "20.00")) + "|B9\n";
+                concur.Job("INV1", "J1.zip", Extracts.Zip(("invoice_1.txt", content), ("notes.txt", content)));
                 CWCCProcessBills.ProcBills(null);
 
                 Assert.Equal("J1.zip", Rows<CWCCBill>().Single().JobID);

@@ -49,12 +49,7 @@ namespace bridaZo.Tests
             {
                 concur.StoreSetup();
                 var g = PXGraph.CreateInstance<CWCCExtractMapEntry>();
-                var shown = new StringWriter();
-                var console = Console.Out;
-                Console.SetOut(shown);
-                try { g.getExtractIDs.Press(); }
-                finally { Console.SetOut(console); }
-                Assert.Equal("Extracts Found in Concur:", shown.ToString().Trim());
+                Assert.Equal("Extracts Found in Concur:", Shown(() => g.getExtractIDs.Press()));
 
                 concur.Extract("EXP1", "Expenses");
                 concur.Extract("INV1", "Invoices");

@@ -29,6 +29,16 @@ namespace bridaZo.Tests
         public static byte[] File(string[] fields, string first, params Dictionary<string, string>[] rows) =>
             System.Text.Encoding.UTF8.GetBytes(string.Join("\n", new[] { first }.Concat(rows.Select(r => Line(fields, r)))) + "\n");
 
+        public static byte[] Zip(params (string Name, string Content)[] entries)
+        {
+            var zip = new System.IO.MemoryStream();
+            using (var archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+                foreach (var e in entries)
+                    using (var w = new System.IO.StreamWriter(archive.CreateEntry(e.Name).Open()))
+                        w.Write(e.Content);
+            return zip.ToArray();
+        }
+
         public static string Line(string[] fields, Dictionary<string, string> row) =>
             string.Join("|", fields.Select(f => row.TryGetValue(f, out var v) ? v : f));
 

@@ -55,6 +55,17 @@ namespace bridaZo.Tests
             return stored;
         }
 
+        /// <summary>What the host shows (its dialogs) while the action runs.</summary>
+        protected static string Shown(Action press)
+        {
+            var shown = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(shown);
+            try { press(); }
+            finally { Console.SetOut(console); }
+            return shown.ToString().Trim();
+        }
+
         protected static T[] Rows<T>() where T : class, IBqlTable, new() => PXSelect<T>.Select(new PXGraph()).RowCast<T>().ToArray();
     }
 }

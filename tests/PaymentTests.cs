@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using PX.Data;
@@ -85,11 +83,8 @@ namespace bridaZo.Tests
             using (var concur = new Concur())
             {
                 var fields = Prepare(concur, CWCCInvoiceTarget.QCheck, map: m => { m.Zip = true; m.FileFilter = "pmt"; });
-                var zip = new MemoryStream();
-                using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-                using (var w = new StreamWriter(archive.CreateEntry("pmt_1.txt").Open()))
-                    w.Write(Encoding.UTF8.GetString(Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00"))));
-                concur.Job("PMT1", "P1.zip", zip.ToArray());
+                var file = Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00"));
+                concur.Job("PMT1", "P1.zip", Extracts.Zip(("pmt_1.txt", Encoding.UTF8.GetString(file))));
                 CWCCProcessPayments.ProcPmts(null);
 
                 var checks = Rows<APQuickCheck>().OrderBy(c => c.RefNbr).ToArray();

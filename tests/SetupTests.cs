@@ -87,12 +87,7 @@ namespace bridaZo.Tests
             {
                 concur.StoreSetup();
                 var g = PXGraph.CreateInstance<CWCCSetupMaint>();
-                var shown = new StringWriter();
-                var console = Console.Out;
-                Console.SetOut(shown);
-                try { g.ShowKeys.Press(); }
-                finally { Console.SetOut(console); }
-                Assert.Equal("Client Secret: " + Concur.Secret + Environment.NewLine + "RefreshToken: " + g.CWSetup.Current.RefreshToken, shown.ToString().TrimEnd());
+                Assert.Equal("Client Secret: " + Concur.Secret + Environment.NewLine + "RefreshToken: " + g.CWSetup.Current.RefreshToken, Shown(() => g.ShowKeys.Press()));
             }
         }
     }
