@@ -67,13 +67,13 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { invoices[0].RefNbr, invoices[0].RefNbr, invoices[1].RefNbr }, lines.Select(l => l.RefNbr));
                 var account = Rows<Account>().Single().AccountID;
                 Assert.Equal(new[] { "100.00", "-25.00", "40.00" }, Rows<APTran>().OrderBy(t => t.RefNbr).ThenBy(t => t.LineNbr).Select(t => t.AccountID == account ? $"{t.CuryLineAmt:0.00}" : "?"));
-                var logs = Rows<CWCCInfoLog>().Select(l => l.LogMessage).ToArray();
+                var logs = Logs();
                 Assert.Contains("1 Concur Invoice Files downloaded", logs);
                 Assert.Contains("2 AP Bills created.", logs);
 
                 CWCCProcessBills.ProcBills(null);
                 Assert.Single(Rows<CWCCBill>());
-                Assert.Contains("0 Concur Invoice Files downloaded", Rows<CWCCInfoLog>().Select(l => l.LogMessage));
+                Assert.Contains("0 Concur Invoice Files downloaded", Logs());
             }
         }
 
@@ -109,7 +109,7 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { "P", "E", "E" }, Lines().Select(l => l.Status));
                 var first = Lines()[0].RefNbr;
                 Assert.Equal(first, Rows<APInvoice>().Single().RefNbr);
-                Assert.Contains("Bill Line BILL0001 3 Line Total Amount not valid", Rows<CWCCInfoLog>().Select(l => l.LogMessage));
+                Assert.Contains("Bill Line BILL0001 3 Line Total Amount not valid", Logs());
 
                 var g = PXGraph.CreateInstance<CWCCBillMaint>();
                 Assert.Equal("Bill BILL0001 Line 2 VendorCD 'VX' not valid", g.Lines.Cache.GetValueExt(Lines()[1], "ErrorMsg"));

@@ -73,13 +73,13 @@ namespace bridaZo.Tests
                     $"E1 100.00|100.00||{expenseAcct}|E1", $"E1 30.00||30.00|{expenseAcct}|E1", $"E1 Exp Total Line||70.00|{totalAcct}|E1",
                     $"E2 50.00|50.00||{expenseAcct}|E2", $"E2 Exp Total Line||50.00|{totalAcct}|E2",
                 }, trans);
-                var logs = Rows<CWCCInfoLog>().Select(l => l.LogMessage).ToArray();
+                var logs = Logs();
                 Assert.Contains("2 Reports in 1 Expenses Batches created", logs);
                 Assert.Contains("1 Journal Batches created.", logs);
 
                 CWCCProcessExpense.ProcExpenses(null);
                 Assert.Single(Rows<CWCCExpense>());
-                Assert.Contains("Job Skipped - J1", Rows<CWCCInfoLog>().Select(l => l.LogMessage));
+                Assert.Contains("Job Skipped - J1", Logs());
             }
         }
 
@@ -110,7 +110,7 @@ namespace bridaZo.Tests
                 Assert.All(Rows<CWCCExpense>(), e => Assert.Equal("E", e.Status));
                 Assert.Equal(new[] { "NP", "E", "NP", "E" }, Lines().OrderBy(l => l.ExpenseNbr).ThenBy(l => l.LineNbr).Select(l => l.Status).ToArray());
                 Assert.Empty(Rows<Batch>());
-                var logs = Rows<CWCCInfoLog>().Select(l => l.LogMessage).ToArray();
+                var logs = Logs();
                 Assert.Contains("Expense Line EXP0001 2 DR Amount not valid", logs);
                 Assert.Contains("Expense Line EXP0002 2 AcctCD not valid", logs);
             }
@@ -135,7 +135,7 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { 2, 1, 1, 2 }, lines.Select(l => l.GroupNbr.Value).ToArray());
                 Assert.Equal(bills[0].RefNbr, lines[1].RefNbr);
                 Assert.Equal(bills[2].RefNbr, lines[0].RefNbr);
-                Assert.Contains("2 AP Bills created.", Rows<CWCCInfoLog>().Select(l => l.LogMessage));
+                Assert.Contains("2 AP Bills created.", Logs());
             }
         }
 

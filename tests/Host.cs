@@ -66,6 +66,9 @@ namespace bridaZo.Tests
             return shown.ToString().Trim();
         }
 
+        /// <summary>The info log's messages, oldest first.</summary>
+        protected static string[] Logs() => Rows<CWCCInfoLog>().OrderBy(l => l.LogID).Select(l => l.LogMessage).ToArray();
+
         protected static T[] Rows<T>() where T : class, IBqlTable, new() => PXSelect<T>.Select(new PXGraph()).RowCast<T>().ToArray();
     }
 }

@@ -70,7 +70,7 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { $"{checks[0].RefNbr}|{Bill("R1")}|100.00", $"{checks[0].RefNbr}|{Bill("R3")}|60.00", $"{checks[1].RefNbr}|{Bill("R2")}|40.00" },
                     Rows<APAdjust>().Select(a => $"{a.AdjgRefNbr}|{a.AdjdRefNbr}|{a.CuryAdjgAmt:0.00}").OrderBy(a => a));
                 Assert.Equal(new[] { "1001|P|" + checks[0].RefNbr, "KR2|P|" + checks[1].RefNbr, "1001|P|" + checks[0].RefNbr }, Lines().Select(l => $"{l.CheckNumber}|{l.Status}|{l.RefNbr}"));
-                Assert.Contains("1 Concur Payment Files downloaded", Rows<CWCCInfoLog>().Select(l => l.LogMessage));
+                Assert.Contains("1 Concur Payment Files downloaded", Logs());
 
                 CWCCProcessPayments.ProcPmts(null);
                 Assert.Single(Rows<CWCCPayment>());
@@ -110,7 +110,7 @@ namespace bridaZo.Tests
                 Assert.Empty(Rows<APPayment>());
                 Assert.Equal("E", Rows<CWCCPayment>().Single().Status);
                 Assert.Equal(new[] { "E", "E" }, Lines().Select(l => l.Status));
-                var logs = Rows<CWCCInfoLog>().Select(l => l.LogMessage).ToArray();
+                var logs = Logs();
                 Assert.Contains($"Could not find APBill {Bill("R1")} or Status was not Open - please check for PmtNbr PMT0001 Line 1", logs);
                 Assert.Contains("Could not find Refnbr of APBill to be paid for PmtNbr PMT0001 Line 2", logs);
             }
@@ -176,7 +176,7 @@ namespace bridaZo.Tests
                 CWCCProcessPayments.ProcPmts(null);
                 Assert.Empty(Rows<APQuickCheck>());
                 Assert.Equal("E", Lines().Single().Status);
-                Assert.Contains("PmtNbr PMT0001 Line 1 Payment Method Empty - check config", Rows<CWCCInfoLog>().Select(l => l.LogMessage));
+                Assert.Contains("PmtNbr PMT0001 Line 1 Payment Method Empty - check config", Logs());
             }
         }
 

@@ -53,7 +53,6 @@ namespace bridaZo.Tests
             g.Save.Press();
         }
 
-        static string[] Logs() => Rows<CWCCInfoLog>().OrderBy(l => l.LogID).Select(l => l.LogMessage).ToArray();
         static string Kept(Concur concur, string cd) => File.ReadAllText(Path.Combine(concur.Dir, "vendors", cd + ".json"));
 
         [Fact]
