@@ -250,7 +250,7 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 					// An unparsable amount skips the account, subaccount and project lookups, and
 					// the loop stops without inserting the line.
 					clean = false;
-					CWCCLogEntry.AddLog("CreateBill", "Bill Line " + bill.BillNbr + " " + billLine.LineNbr + " Line Total Amount not valid", "E", "APBILL");
+					CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line " + billLine.LineNbr + " Line Total Amount not valid", "E", "APBILL");
 
 				}
 				if (clean)
@@ -266,7 +266,7 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 					crBillDetail.SubID = Common.GetSubID(igraph, billLine.SubAccount, ref clean);
 					if (!clean)
 					{
-						CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line  " + billLine.LineNbr + " SubCD '" + billLine.SubAccount + "' not valid", "E", "APBILL");
+						CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line " + billLine.LineNbr + " SubCD '" + billLine.SubAccount + "' not valid", "E", "APBILL");
 					}
 				}
 				if (clean)
@@ -281,12 +281,12 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 							crBillDetail.TaskID = Common.GetProjectTaskID(igraph, crBillDetail.ProjectID, billLine.ProjectTask, ref clean);
 							if (!clean)
 							{
-								CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line  " + billLine.LineNbr + " TaskCD '" + billLine.ProjectTask + "' not valid for ProjectCD " + billLine.Project, "E", "APBILL");
+								CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line " + billLine.LineNbr + " TaskCD '" + billLine.ProjectTask + "' not valid for ProjectCD " + billLine.Project, "E", "APBILL");
 							}
 						}
 						else
 						{
-							CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line  " + billLine.LineNbr + " ProjectCD '" + billLine.Project + "' not valid", "E", "APBILL");
+							CWCCLogEntry.AddLog("CreateBill", "Bill " + bill.BillNbr + " Line " + billLine.LineNbr + " ProjectCD '" + billLine.Project + "' not valid", "E", "APBILL");
 						}
 
 					}

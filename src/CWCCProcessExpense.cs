@@ -267,7 +267,7 @@ namespace bridaZo
                         {
                             isClean = false;
                             // not processed - bad decimal
-                            CWCCLogEntry.AddLog("CreateBatch", "Expense Line " + expense.ExpenseNbr + " " + expenseLine.LineNbr + " CR Amount not valid", "E", "EXPENSE");
+                            CWCCLogEntry.AddLog("CreateBatch", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " CR Amount not valid", "E", "EXPENSE");
                         }
                     }
                     else
@@ -281,26 +281,32 @@ namespace bridaZo
                         {
                             isClean = false;
                             // not processed - bad decimal
-                            CWCCLogEntry.AddLog("CreateBatch", "Expense Line " + expense.ExpenseNbr + " " + expenseLine.LineNbr + " DR Amount not valid", "E", "EXPENSE");
+                            CWCCLogEntry.AddLog("CreateBatch", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " DR Amount not valid", "E", "EXPENSE");
                         }
                     }
 
                     gLTran.Qty = DefQty;
 
-                    // isClean is passed by ref and is never set back to true, so one failed lookup
-                    // fails every later check on this line.
-                    gLTran.AccountID = Common.GetAccountID(je, expenseLine.JournalAccountCode, ref isClean);
-                    if (!isClean)
-                    {  // not processed - bad account
-                        CWCCLogEntry.AddLog("CreateBatch", "Expense Line " + expense.ExpenseNbr + " " + expenseLine.LineNbr + " AcctCD not valid", "E", "EXPENSE");
+                    // Each check runs only while isClean is still true, so only the first
+                    // failure on a line is logged.
+                    if (isClean)
+                    {
+                        gLTran.AccountID = Common.GetAccountID(je, expenseLine.JournalAccountCode, ref isClean);
+                        if (!isClean)
+                        {  // not processed - bad account
+                            CWCCLogEntry.AddLog("CreateBatch", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " AcctCD not valid", "E", "EXPENSE");
+                        }
                     }
 
-                    gLTran.SubID = Common.GetSubID(je, expenseLine.SubAccount, ref isClean);
-                    if (!isClean)
-                    {  // not processed - bad subaccount
-                        CWCCLogEntry.AddLog("CreateBatch", "Expense Line " + expense.ExpenseNbr + " " + expenseLine.LineNbr + " SubCD not valid", "E", "EXPENSE");
+                    if (isClean)
+                    {
+                        gLTran.SubID = Common.GetSubID(je, expenseLine.SubAccount, ref isClean);
+                        if (!isClean)
+                        {  // not processed - bad subaccount
+                            CWCCLogEntry.AddLog("CreateBatch", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " SubCD not valid", "E", "EXPENSE");
+                        }
                     }
-                    if (toadd)
+                    if (toadd && isClean)
                     {
                         // When the line's project lookup yields null, the project the account
                         // requires is used instead.
@@ -311,12 +317,12 @@ namespace bridaZo
                             gLTran.TaskID = Common.GetProjectTaskID(je, gLTran.ProjectID, expenseLine.ProjectTask, ref isClean);
                             if (!isClean)
                             {  // not processed - bad project task
-                                CWCCLogEntry.AddLog("CreateBatch", "Expense Line " + expense.ExpenseNbr + " Line  " + expenseLine.LineNbr + " TaskCD '" + expenseLine.ProjectTask + "' not valid for ProjectCD " + expenseLine.Project, "E", "EXPENSE");
+                                CWCCLogEntry.AddLog("CreateBatch", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " TaskCD '" + expenseLine.ProjectTask + "' not valid for ProjectCD " + expenseLine.Project, "E", "EXPENSE");
                             }
                         }
                         else
                         {  // not processed - bad project
-                            CWCCLogEntry.AddLog("CreateBatch", "Expense Line " + expense.ExpenseNbr + " Line  " + expenseLine.LineNbr + " ProjectCD '" + expenseLine.Project + "' not valid", "E", "EXPENSE");
+                            CWCCLogEntry.AddLog("CreateBatch", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " ProjectCD '" + expenseLine.Project + "' not valid", "E", "EXPENSE");
                         }
                     }
                     else
@@ -590,7 +596,7 @@ namespace bridaZo
                             tran.SubID = Common.GetSubID(apEntry, expenseLine.SubAccount, ref clean);
                             if (!clean)
                             {  // not processed - bad subaccount
-                                CWCCLogEntry.AddLog("CreateBill", "Expense " + expense.ExpenseNbr + " Line  " + expenseLine.LineNbr + " SubCD '" + expenseLine.SubAccount +  "' not valid", "E", "EXPENSE");
+                                CWCCLogEntry.AddLog("CreateBill", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " SubCD '" + expenseLine.SubAccount +  "' not valid", "E", "EXPENSE");
                         }   }
                         if (clean)
                         {
@@ -610,12 +616,12 @@ namespace bridaZo
                                     tran.TaskID = Common.GetProjectTaskID(apEntry, tran.ProjectID, expenseLine.ProjectTask, ref clean);
                                     if (!clean)
                                     {  // not processed - bad project task
-                                        CWCCLogEntry.AddLog("CreateBill", "Expense " + expense.ExpenseNbr + " Line  " + expenseLine.LineNbr + " TaskCD '" + expenseLine.ProjectTask + "' not valid for ProjectCD " + expenseLine.Project, "E", "EXPENSE");
+                                        CWCCLogEntry.AddLog("CreateBill", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " TaskCD '" + expenseLine.ProjectTask + "' not valid for ProjectCD " + expenseLine.Project, "E", "EXPENSE");
                                     }
                                 }
                                 else
                                 {  // not processed - bad project
-                                    CWCCLogEntry.AddLog("CreateBill", "Expense " + expense.ExpenseNbr + " Line  " + expenseLine.LineNbr + " ProjectCD '" + expenseLine.Project + "' not valid", "E", "EXPENSE");
+                                    CWCCLogEntry.AddLog("CreateBill", "Expense " + expense.ExpenseNbr + " Line " + expenseLine.LineNbr + " ProjectCD '" + expenseLine.Project + "' not valid", "E", "EXPENSE");
                                 }
                             }
                             else

@@ -109,10 +109,10 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { "P", "E", "E" }, Lines().Select(l => l.Status));
                 var first = Lines()[0].RefNbr;
                 Assert.Equal(first, Rows<APInvoice>().Single().RefNbr);
-                Assert.Contains("Bill Line BILL0001 3 Line Total Amount not valid", Logs());
 
                 var g = PXGraph.CreateInstance<CWCCBillMaint>();
                 Assert.Equal("Bill BILL0001 Line 2 VendorCD 'VX' not valid", g.Lines.Cache.GetValueExt(Lines()[1], "ErrorMsg"));
+                Assert.Equal("Bill BILL0001 Line 3 Line Total Amount not valid", g.Lines.Cache.GetValueExt(Lines()[2], "ErrorMsg"));
                 g.Bill.Cache.RaiseRowSelected(g.Bill.Current);
                 Assert.True(g.reprocess.GetEnabled());
                 Assert.False(g.Bill.Cache.GetStateExt(g.Bill.Current, "Status").Enabled);

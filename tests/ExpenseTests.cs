@@ -111,8 +111,8 @@ namespace bridaZo.Tests
                 Assert.Equal(new[] { "NP", "E", "NP", "E" }, Lines().OrderBy(l => l.ExpenseNbr).ThenBy(l => l.LineNbr).Select(l => l.Status).ToArray());
                 Assert.Empty(Rows<Batch>());
                 var logs = Logs();
-                Assert.Contains("Expense Line EXP0001 2 DR Amount not valid", logs);
-                Assert.Contains("Expense Line EXP0002 2 AcctCD not valid", logs);
+                Assert.Contains("Expense EXP0001 Line 2 DR Amount not valid", logs);
+                Assert.Contains("Expense EXP0002 Line 2 AcctCD not valid", logs);
             }
         }
 
@@ -171,17 +171,30 @@ namespace bridaZo.Tests
         }
 
         [Fact]
-        public void AnErroredLineShowsItsMessageFromTheLog()
+        public void AnErroredLineShowsItsFirstMessageFromTheLog()
         {
             using (var concur = new Concur())
             {
                 var fields = Prepare(concur, "APBill");
                 concur.Job("EXP1", "J1", Extracts.File(fields, "header", Row("E1", "R1", "10.00", "6000", vendor: "VZ")));
                 CWCCProcessExpense.ProcExpenses(null);
+                var setup = PXGraph.CreateInstance<CWCCSetupMaint>();
+                setup.CWSetup.Current.ExpenseTarget = "GL";
+                setup.CWSetup.Update(setup.CWSetup.Current);
+                setup.Actions.PressSave();
+                concur.Job("EXP1", "J2", Extracts.File(fields, "header", Row("E1", "R1", "10.00", "64300")));
+                concur.Job("EXP1", "J3", Extracts.File(fields, "header", Row("E1", "R1", "", "6000")));
+                CWCCProcessExpense.ProcExpenses(null);
+
                 var g = PXGraph.CreateInstance<CWCCExpenseMaint>();
-                var line = g.Lines.Select().RowCast<CWCCExpenseLines>().Single();
-                Assert.Equal("E", line.Status);
-                Assert.Equal("Expense EXP0001 Line 1 VendorCD 'VZ' not valid", g.Lines.Cache.GetValueExt(line, "ErrorMsg"));
+                var shown = Rows<CWCCExpense>().OrderBy(e => e.ExpenseNbr).Select(e =>
+                {
+                    g.Expense.Current = e;
+                    var line = g.Lines.Select().RowCast<CWCCExpenseLines>().Single();
+                    return line.Status + "|" + g.Lines.Cache.GetValueExt(line, "ErrorMsg");
+                });
+                Assert.Equal(new[] { "E|Expense EXP0001 Line 1 VendorCD 'VZ' not valid", "E|Expense EXP0002 Line 1 AcctCD not valid", "E|Expense EXP0003 Line 1 DR Amount not valid" }, shown);
+                Assert.DoesNotContain(Logs(), l => l.Contains("SubCD") || l.Contains("ProjectCD"));
             }
         }
     }
