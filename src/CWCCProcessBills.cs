@@ -192,8 +192,7 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 					Or<CWCCBillLines.status, Equal<CWCCImportStatus.updated>>>>>>, OrderBy<Asc<CWCCBillLines.vendorCode>>>.Select(igraph, bill.BillNbr, group))
 			{
 				CWCCBillLines billLine = (CWCCBillLines)rSource;
-				// A change of vendor starts a new AP document in the same entry graph. For
-				// example, vendors A, A, B give two headers.
+				// A group holds one vendor, so its first line starts the AP document.
 				if (vendor_code != billLine.VendorCode)
 				{
 					vendor_code = billLine.VendorCode;
@@ -373,14 +372,16 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 		var billLines = grphBill.Lines.Select().RowCast<CWCCBillLines>().ToList();
 
 		int group = 0;
-		string requestID = "";
-		foreach (CWCCBillLines line in billLines.OrderBy(a => a.RequestID))
+		string requestID = "", vendorCode = "";
+		foreach (CWCCBillLines line in billLines.OrderBy(a => a.RequestID).ThenBy(a => a.VendorCode))
         {
-			// Each distinct RequestID in sorted order gets the next group number, starting at 1.
-			// For example, R1, R1, R2 gives 1, 1, 2. A bill with no lines returns 0.
-			if (requestID != line.RequestID)
+			// Each distinct RequestID and vendor code in sorted order gets the next group number,
+			// starting at 1. For example, R1/V1, R1/V1, R1/V2, R2/V1 gives 1, 1, 2, 3. A bill
+			// with no lines returns 0.
+			if (requestID != line.RequestID || vendorCode != line.VendorCode)
             {
 				requestID = line.RequestID;
+				vendorCode = line.VendorCode;
 				group++;
             }
             line.GroupNbr = group;
@@ -402,14 +403,15 @@ public class CWCCProcessBills : PXGraph<CWCCProcessBills>
 		// give group 3.
 		int? group = billLines.Max(a => a.GroupNbr);
 		if (group == null) group = 0;
-			string requestID = "";
+			string requestID = "", vendorCode = "";
 		// Lines that already have a group keep their number, and only ungrouped, unprocessed lines
 		// are numbered.
-		foreach (CWCCBillLines line in billLines.Where(a => a.Status != "P" && !a.GroupNbr.HasValue).OrderBy(a => a.RequestID))
+		foreach (CWCCBillLines line in billLines.Where(a => a.Status != "P" && !a.GroupNbr.HasValue).OrderBy(a => a.RequestID).ThenBy(a => a.VendorCode))
 		{
-			if (requestID != line.RequestID)
+			if (requestID != line.RequestID || vendorCode != line.VendorCode)
 			{
 				requestID = line.RequestID;
+				vendorCode = line.VendorCode;
 				group = group + 1;
 			}
 			line.GroupNbr = group;

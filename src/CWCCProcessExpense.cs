@@ -534,8 +534,7 @@ namespace bridaZo
                                                                                 .And<Brackets<CWCCExpenseLines.status.IsEqual<CWCCImportStatus.notProcessed>.Or<CWCCExpenseLines.status.IsEqual<CWCCImportStatus.updated>>>>>
                                                                       .OrderBy<CWCCExpenseLines.vendorName.Asc>.View.Select(apEntry, expense.ExpenseNbr, group))
                     {
-                        // Lines are sorted by vendor name, so a new bill header starts each time
-                        // the vendor changes.
+                        // A group holds one vendor, so its first line adds the bill header.
                         if (vendorname != expenseLine.VendorName)
                         {
                             vendorname = expenseLine.VendorName;
@@ -706,9 +705,9 @@ namespace bridaZo
             return _invoice;
         }
         /// <summary>
-        /// Gives every line of the expense a group number, one per distinct ReportID, and returns
-        /// the highest. For example, lines with reports B, A, B get A as group 1 and both B lines
-        /// as group 2, and 2 is returned.
+        /// Gives every line of the expense a group number, one per distinct ReportID and vendor, and
+        /// returns the highest. For example, lines with reports B, A, B of one vendor get A as group
+        /// 1 and both B lines as group 2, and 2 is returned.
         /// </summary>
         public static int GroupBill(CWCCExpense expense, ref bool clean)
         {
@@ -717,14 +716,15 @@ namespace bridaZo
 
             List<CWCCExpenseLines> list = lineGraph.Lines.Select().RowCast<CWCCExpenseLines>().ToList();
             int group = 0;
-            string reportid = "";
-            // Sorting by ReportID makes each report's lines contiguous, so each report change
-            // starts a new group.
-            foreach (CWCCExpenseLines item in list.OrderBy(a => a.ReportID))
+            string reportid = "", vendorname = "";
+            // Sorting by ReportID, then vendor, makes each report's lines of one vendor
+            // contiguous, so each change of report or vendor starts a new group.
+            foreach (CWCCExpenseLines item in list.OrderBy(a => a.ReportID).ThenBy(a => a.VendorName))
             {
-                if (reportid != item.ReportID)
+                if (reportid != item.ReportID || vendorname != item.VendorName)
                 {
                     reportid = item.ReportID;
+                    vendorname = item.VendorName;
                     group++;
                 }
                 item.GroupNbr = group;
@@ -748,12 +748,13 @@ namespace bridaZo
             // Max over no lines, or over lines that all lack a group, gives null, so numbering
             // then starts from 1.
             if (!group.HasValue) group = 0;
-            string reportid = "";
-            foreach (CWCCExpenseLines item in list.Where(a => a.Status != "P" && !a.GroupNbr.HasValue).OrderBy(a => a.ReportID))
+            string reportid = "", vendorname = "";
+            foreach (CWCCExpenseLines item in list.Where(a => a.Status != "P" && !a.GroupNbr.HasValue).OrderBy(a => a.ReportID).ThenBy(a => a.VendorName))
             {
-                if (reportid != item.ReportID)
+                if (reportid != item.ReportID || vendorname != item.VendorName)
                 {
                     reportid = item.ReportID;
+                    vendorname = item.VendorName;
                     group = group + 1;
                 }
                 item.GroupNbr = group;

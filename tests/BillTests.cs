@@ -50,7 +50,7 @@ namespace bridaZo.Tests
                 Extracts.CrossRef("VENDOR", h => h.UseXRefMap = true, ("CV1", "V1"));
                 Extracts.CrossRef("ACCOUNT", h => h.StripLeftChars = 4);
                 Extracts.CrossRef("SUBACCOUNT", h => h.AppendWith = "0");
-                var file = Extracts.File(fields, "header", Row("R1", "CV1", "100.00", account: "ACC-6000", sub: "00"), Row("R1", "CV1", "25.00", "CR", "ACC-6000", "00"), Row("R2", "V2", "40.00", account: "ACC-6000", sub: "00"));
+                var file = Extracts.File(fields, "header", Row("R1", "CV1", "100.00", account: "ACC-6000", sub: "00"), Row("R1", "CV1", "25.00", "CR", "ACC-6000", "00"), Row("R2", "V2", "40.00", account: "ACC-6000", sub: "00"), Row("R1", "V2", "5.00", account: "ACC-6000", sub: "00"));
                 concur.Job("INV1", "J1", file);
                 CWCCProcessBills.ProcBills(null);
 
@@ -59,17 +59,17 @@ namespace bridaZo.Tests
                 var maint = PXGraph.CreateInstance<CWCCBillMaint>();
                 Assert.Equal(file, new PX.SM.UploadFileMaintenance().GetFile(PXNoteAttribute.GetFileNotes(maint.Bill.Cache, bill).Single()).BinData);
                 var lines = Lines();
-                Assert.Equal(new[] { "V1|6000|000|202603|P", "V1|6000|000|202603|P", "V2|6000|000|202603|P" }, lines.Select(l => $"{l.VendorCode}|{l.JournalAccountCode}|{l.SubAccount}|{l.Period}|{l.Status}"));
+                Assert.Equal(new[] { "V1|6000|000|202603|P", "V1|6000|000|202603|P", "V2|6000|000|202603|P", "V2|6000|000|202603|P" }, lines.Select(l => $"{l.VendorCode}|{l.JournalAccountCode}|{l.SubAccount}|{l.Period}|{l.Status}"));
 
                 var invoices = Rows<APInvoice>().OrderBy(i => i.RefNbr).ToArray();
-                Assert.Equal(new[] { "INV-R1|V1|75.00|202603|B|False|Concur Invoice # KR1", "INV-R2|V2|40.00|202603|B|False|Concur Invoice # KR2" },
+                Assert.Equal(new[] { "INV-R1|V1|75.00|202603|B|False|Concur Invoice # KR1", "INV-R1|V2|5.00|202603|B|False|Concur Invoice # KR1", "INV-R2|V2|40.00|202603|B|False|Concur Invoice # KR2" },
                     invoices.Select(i => $"{i.InvoiceNbr}|{Vendor(i.VendorID)}|{i.CuryOrigDocAmt:0.00}|{i.FinPeriodID}|{i.Status}|{i.Hold}|{i.DocDesc}"));
-                Assert.Equal(new[] { invoices[0].RefNbr, invoices[0].RefNbr, invoices[1].RefNbr }, lines.Select(l => l.RefNbr));
+                Assert.Equal(new[] { invoices[0].RefNbr, invoices[0].RefNbr, invoices[2].RefNbr, invoices[1].RefNbr }, lines.Select(l => l.RefNbr));
                 var account = Rows<Account>().Single().AccountID;
-                Assert.Equal(new[] { "100.00", "-25.00", "40.00" }, Rows<APTran>().OrderBy(t => t.RefNbr).ThenBy(t => t.LineNbr).Select(t => t.AccountID == account ? $"{t.CuryLineAmt:0.00}" : "?"));
+                Assert.Equal(new[] { "100.00", "-25.00", "5.00", "40.00" }, Rows<APTran>().OrderBy(t => t.RefNbr).ThenBy(t => t.LineNbr).Select(t => t.AccountID == account ? $"{t.CuryLineAmt:0.00}" : "?"));
                 var logs = Logs();
                 Assert.Contains("1 Concur Invoice Files downloaded", logs);
-                Assert.Contains("2 AP Bills created.", logs);
+                Assert.Contains("3 AP Bills created.", logs);
 
                 CWCCProcessBills.ProcBills(null);
                 Assert.Single(Rows<CWCCBill>());

@@ -117,25 +117,29 @@ namespace bridaZo.Tests
         }
 
         [Fact]
-        public void APBillTargetMakesABillPerReportGroupAndVendor()
+        public void APBillTargetMakesABillPerReportAndVendorAndTheScreenReprocessesAFailedOne()
         {
             using (var concur = new Concur())
             {
                 var fields = Prepare(concur, "APBill");
                 concur.Job("EXP1", "J1", Extracts.File(fields, "header", Row("E1", "R2", "40.00", "6000", vendor: "VB"), Row("E1", "R1", "10.00", "6000"),
-                    Row("E2", "R1", "15.00", "6000"), Row("E2", "R2", "5.00", "6000", vendor: "VA")));
+                    Row("E2", "R1", "15.00", "6000"), Row("E2", "R2", "5.00", "6000", vendor: "VA"), Row("E2", "R2", "7.00", "6000", vendor: "VC")));
                 CWCCProcessExpense.ProcExpenses(null);
 
+                string Bill(APInvoice b) => $"{b.InvoiceNbr}|{Rows<Vendor>().Single(v => v.BAccountID == b.VendorID).AcctCD}|{b.CuryOrigDocAmt:0.00}|{b.Status}|{b.Hold}";
+                Assert.Equal("E", Rows<CWCCExpense>().Single().Status);
+                Assert.Equal(new[] { "R1|VA|25.00|H|True", "R2|VA|5.00|H|True", "R2|VB|40.00|H|True" }, Rows<APInvoice>().Select(Bill).OrderBy(b => b));
+                Assert.Equal(new[] { "3|P", "1|P", "1|P", "2|P", "4|E" }, Lines().Select(l => l.GroupNbr + "|" + l.Status));
+                Assert.Contains("3 AP Bills created.", Logs());
+
+                Store(new Vendor { AcctCD = "VC", VStatus = VendorStatus.Active });
+                PXGraph.CreateInstance<CWCCExpenseMaint>().reprocess.Press();
                 Assert.Equal("P", Rows<CWCCExpense>().Single().Status);
-                var bills = Rows<APInvoice>().OrderBy(b => b.RefNbr).ToArray();
-                Assert.Equal(new[] { "R1|VA", "R2|VA", "R2|VB" }, bills.Select(b => b.InvoiceNbr + "|" + Rows<Vendor>().Single(v => v.BAccountID == b.VendorID).AcctCD));
-                Assert.Equal(new[] { "25.00|H", "40.00|H" }, new[] { bills[0], bills[2] }.Select(b => $"{b.CuryOrigDocAmt:0.00}|{b.Status}"));
-                var lines = Lines();
-                Assert.All(lines, l => Assert.Equal("P", l.Status));
-                Assert.Equal(new[] { 2, 1, 1, 2 }, lines.Select(l => l.GroupNbr.Value).ToArray());
-                Assert.Equal(bills[0].RefNbr, lines[1].RefNbr);
-                Assert.Equal(bills[2].RefNbr, lines[0].RefNbr);
-                Assert.Contains("2 AP Bills created.", Logs());
+                var bills = Rows<APInvoice>();
+                Assert.Equal(4, bills.Length);
+                Assert.All(Lines(), l => Assert.Equal("P", l.Status));
+                Assert.Equal(new[] { "R2|VB|40.00|H|True", "R1|VA|25.00|H|True", "R1|VA|25.00|H|True", "R2|VA|5.00|H|True", "R2|VC|7.00|H|True" },
+                    Lines().Select(l => Bill(bills.Single(b => b.RefNbr == l.RefNbr))));
             }
         }
 
