@@ -140,6 +140,7 @@ namespace bridaZo
 		{
 			bool clean = true;
 			bool clean2 = true;
+			bool cleanAll = true;
 
 			List<APPayment> alldocs = new List<APPayment>();
 
@@ -186,12 +187,12 @@ namespace bridaZo
 				else
 				{
 					UpdatePmtStatus(pmt, "E");
+					cleanAll = false;
 				}
 			}
 
-			// clean reflects only the last payment in the list, so this summary line is written
-			// only when that payment failed.
-			if (!clean)
+			// cleanAll records whether any payment of the run failed.
+			if (!cleanAll)
 			{
 				CWCCLogEntry.AddLog("CreatePmts", "At least one Concur Pmt failed to create a Check", "E", "CHECK");
 			}
@@ -375,6 +376,7 @@ namespace bridaZo
 		{
 			bool clean = true;
 			bool clean2 = true;
+			bool cleanAll = true;
 
 			List<APQuickCheck> alldocs = new List<APQuickCheck>();
 
@@ -416,10 +418,11 @@ namespace bridaZo
 				else
 				{
 					UpdatePmtStatus(pmt, "E");
+					cleanAll = false;
 				}
 			}
 
-			if (!clean)
+			if (!cleanAll)
 			{
 				CWCCLogEntry.AddLog("CreateQChecks", "At least one Concur Pmt failed to create a Quick Check", "E", "CHECK");
 			}

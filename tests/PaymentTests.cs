@@ -56,11 +56,13 @@ namespace bridaZo.Tests
             {
                 var fields = Prepare(concur);
                 var file = Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR2", "V2", "", "40.00", "ACH"), Row("KR3", "V1", "1001", "60.00"));
+                concur.Job("PMT1", "P0", Extracts.File(fields, "HDR|20260320|1", Row("KR9", "V2", "1009", "40.00")));
                 concur.Job("PMT1", "P1", file);
                 CWCCProcessPayments.ProcPmts(null);
 
-                var pmt = Rows<CWCCPayment>().Single();
-                Assert.Equal("PMT0001|P1|2026-03-20|3|P", $"{pmt.PaymentNbr}|{pmt.JobID}|{pmt.JobDate:yyyy-MM-dd}|{pmt.PaymentCount}|{pmt.Status}");
+                Assert.Equal("E", Rows<CWCCPayment>().Single(p => p.JobID == "P0").Status);
+                var pmt = Rows<CWCCPayment>().Single(p => p.JobID == "P1");
+                Assert.Equal("PMT0002|P1|2026-03-20|3|P", $"{pmt.PaymentNbr}|{pmt.JobID}|{pmt.JobDate:yyyy-MM-dd}|{pmt.PaymentCount}|{pmt.Status}");
                 var maint = PXGraph.CreateInstance<CWCCPaymentMaint>();
                 Assert.Equal(file, new PX.SM.UploadFileMaintenance().GetFile(PXNoteAttribute.GetFileNotes(maint.Payment.Cache, pmt).Single()).BinData);
 
@@ -69,11 +71,13 @@ namespace bridaZo.Tests
                 Assert.All(checks, c => Assert.Equal("CHECK", c.PaymentMethodID));
                 Assert.Equal(new[] { $"{checks[0].RefNbr}|{Bill("R1")}|100.00", $"{checks[0].RefNbr}|{Bill("R3")}|60.00", $"{checks[1].RefNbr}|{Bill("R2")}|40.00" },
                     Rows<APAdjust>().Select(a => $"{a.AdjgRefNbr}|{a.AdjdRefNbr}|{a.CuryAdjgAmt:0.00}").OrderBy(a => a));
-                Assert.Equal(new[] { "1001|P|" + checks[0].RefNbr, "KR2|P|" + checks[1].RefNbr, "1001|P|" + checks[0].RefNbr }, Lines().Select(l => $"{l.CheckNumber}|{l.Status}|{l.RefNbr}"));
-                Assert.Contains("1 Concur Payment Files downloaded", Logs());
+                Assert.Equal(new[] { "1001|P|" + checks[0].RefNbr, "KR2|P|" + checks[1].RefNbr, "1001|P|" + checks[0].RefNbr },
+                    Lines().Where(l => l.PaymentNbr == pmt.PaymentNbr).Select(l => $"{l.CheckNumber}|{l.Status}|{l.RefNbr}"));
+                Assert.Contains("2 Concur Payment Files downloaded", Logs());
+                Assert.Contains("At least one Concur Pmt failed to create a Check", Logs());
 
                 CWCCProcessPayments.ProcPmts(null);
-                Assert.Single(Rows<CWCCPayment>());
+                Assert.Equal(2, Rows<CWCCPayment>().Length);
             }
         }
 
@@ -84,6 +88,7 @@ namespace bridaZo.Tests
             {
                 var fields = Prepare(concur, CWCCInvoiceTarget.QCheck, map: m => { m.Zip = true; m.FileFilter = "pmt"; });
                 var file = Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00"));
+                concur.Job("PMT1", "P0", Extracts.Zip(("pmt_0.txt", Encoding.UTF8.GetString(Extracts.File(fields, "HDR|20260320|1", Row("KR1", "V9", "1000", "10.00"))))));
                 concur.Job("PMT1", "P1.zip", Extracts.Zip(("pmt_1.txt", Encoding.UTF8.GetString(file))));
                 CWCCProcessPayments.ProcPmts(null);
 
@@ -93,8 +98,9 @@ namespace bridaZo.Tests
                 var account = Rows<Account>().Single().AccountID;
                 Assert.Equal(new[] { "INV-KR1|100.00|1", "INV-KR3|60.00|1", "INV-KR2|40.00|1" },
                     Rows<APTran>().Where(t => t.TranType == APDocType.QuickCheck && t.AccountID == account).OrderBy(t => t.RefNbr).ThenBy(t => t.LineNbr).Select(t => $"{t.TranDesc}|{t.CuryLineAmt:0.00}|{t.Qty:0}"));
-                Assert.All(Lines(), l => Assert.Equal("P", l.Status));
-                Assert.Equal("P1.zip|P", Rows<CWCCPayment>().Single().JobID + "|" + Rows<CWCCPayment>().Single().Status);
+                Assert.Equal(new[] { "E", "P", "P", "P" }, Lines().OrderBy(l => l.PaymentNbr).Select(l => l.Status));
+                Assert.Equal(new[] { "P0|E", "P1.zip|P" }, Rows<CWCCPayment>().OrderBy(p => p.PaymentNbr).Select(p => p.JobID + "|" + p.Status));
+                Assert.Contains("At least one Concur Pmt failed to create a Quick Check", Logs());
             }
         }
 
