@@ -126,7 +126,7 @@ namespace bridaZo.Tests
                     Row("E2", "R1", "15.00", "6000"), Row("E2", "R2", "5.00", "6000", vendor: "VA"), Row("E2", "R2", "7.00", "6000", vendor: "VC")));
                 CWCCProcessExpense.ProcExpenses(null);
 
-                string Bill(APInvoice b) => $"{b.InvoiceNbr}|{Rows<Vendor>().Single(v => v.BAccountID == b.VendorID).AcctCD}|{b.CuryOrigDocAmt:0.00}|{b.Status}|{b.Hold}";
+                string Bill(APInvoice b) => $"{b.InvoiceNbr}|{BillTests.Vendor(b.VendorID)}|{b.CuryOrigDocAmt:0.00}|{b.Status}|{b.Hold}";
                 Assert.Equal("E", Rows<CWCCExpense>().Single().Status);
                 Assert.Equal(new[] { "R1|VA|25.00|H|True", "R2|VA|5.00|H|True", "R2|VB|40.00|H|True" }, Rows<APInvoice>().Select(Bill).OrderBy(b => b));
                 Assert.Equal(new[] { "3|P", "1|P", "1|P", "2|P", "4|E" }, Lines().Select(l => l.GroupNbr + "|" + l.Status));
