@@ -233,14 +233,15 @@ namespace bridaZo
 					{
 						if (currentVendorCode != "")
 						{
-
+							doc.CuryOrigDocAmt = dtotalchk;
+							thisgraph.Document.Update(doc);
 						}
 
 
 						currentVendorCode = line.VendorCode;
-						// Replacing doc only resets the local reference; the earlier document
-						// stays in the graph's cache and is never saved here, because PressSave
-						// runs once after the loop.
+						// Replacing doc only resets the local reference; the earlier document,
+						// with its total set above, stays in the graph's cache and is saved with
+						// the last one by the PressSave after the loop.
 						doc = new APPayment();
 						doc.DocDesc = "Concur Payment # " + line.PaymentNbr + " Check: " + line.CheckNumber;
 						doc.VendorID = Common.GetVendorID(thisgraph, line.VendorCode, ref clean);
@@ -456,7 +457,8 @@ namespace bridaZo
 
 						if (currentVendorCode != "")
 						{
-
+							doc.CuryOrigDocAmt = dtotalchk;
+							thisgraph.Document.Update(doc);
 						}
 
 						currentVendorCode = line.VendorCode;

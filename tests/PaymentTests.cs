@@ -18,7 +18,7 @@ namespace bridaZo.Tests
                 ["VendorInvoiceNbr"] = "INV-" + requestKey, ["PaymentSettlementDate"] = "2026-03-20",
             };
 
-        /// <summary>Bills R1 (V1, 100), R2 (V2, 40) and R3 (V1, 60) written by the bills job and released; then the CHECK map.</summary>
+        /// <summary>Bills R1 (V1, 100), R2 (V2, 40), R3 (V1, 60) and R4 (V2, 25) written by the bills job and released; then the CHECK map.</summary>
         static string[] Prepare(Concur concur, string target = CWCCInvoiceTarget.BillCheck, bool release = true, string method = "CHECK", System.Action<CWCCExtractMap> map = null)
         {
             var billFields = BillTests.Prepare(concur, setup: s =>
@@ -31,7 +31,7 @@ namespace bridaZo.Tests
                 s.ExpenseSubID = Rows<Sub>().Single().SubID;
             });
             Store(new Numbering { NumberingID = "PMT", LastNbr = "PMT0000" });
-            concur.Job("INV1", "B1", Extracts.File(billFields, "header", BillTests.Row("R1", "V1", "100.00"), BillTests.Row("R2", "V2", "40.00"), BillTests.Row("R3", "V1", "60.00")));
+            concur.Job("INV1", "B1", Extracts.File(billFields, "header", BillTests.Row("R1", "V1", "100.00"), BillTests.Row("R2", "V2", "40.00"), BillTests.Row("R3", "V1", "60.00"), BillTests.Row("R4", "V2", "25.00")));
             CWCCProcessBills.ProcBills(null);
             if (release)
             {
@@ -55,23 +55,24 @@ namespace bridaZo.Tests
             using (var concur = new Concur())
             {
                 var fields = Prepare(concur);
-                var file = Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR2", "V2", "", "40.00", "ACH"), Row("KR3", "V1", "1001", "60.00"));
+                var file = Extracts.File(fields, "HDR|20260320|4", Row("KR4", "V2", "1001", "25.00"), Row("KR1", "V1", "1001", "100.00"), Row("KR2", "V2", "", "40.00", "ACH"), Row("KR3", "V1", "1001", "60.00"));
                 concur.Job("PMT1", "P0", Extracts.File(fields, "HDR|20260320|1", Row("KR9", "V2", "1009", "40.00")));
                 concur.Job("PMT1", "P1", file);
                 CWCCProcessPayments.ProcPmts(null);
 
                 Assert.Equal("E", Rows<CWCCPayment>().Single(p => p.JobID == "P0").Status);
                 var pmt = Rows<CWCCPayment>().Single(p => p.JobID == "P1");
-                Assert.Equal("PMT0002|P1|2026-03-20|3|P", $"{pmt.PaymentNbr}|{pmt.JobID}|{pmt.JobDate:yyyy-MM-dd}|{pmt.PaymentCount}|{pmt.Status}");
+                Assert.Equal("PMT0002|P1|2026-03-20|4|P", $"{pmt.PaymentNbr}|{pmt.JobID}|{pmt.JobDate:yyyy-MM-dd}|{pmt.PaymentCount}|{pmt.Status}");
                 var maint = PXGraph.CreateInstance<CWCCPaymentMaint>();
                 Assert.Equal(file, new PX.SM.UploadFileMaintenance().GetFile(PXNoteAttribute.GetFileNotes(maint.Payment.Cache, pmt).Single()).BinData);
 
                 var checks = Rows<APPayment>().OrderBy(c => c.RefNbr).ToArray();
-                Assert.Equal(new[] { "1001|V1|160.00|B", "KR2|V2|40.00|B" }, checks.Select(c => $"{c.ExtRefNbr}|{BillTests.Vendor(c.VendorID)}|{c.CuryOrigDocAmt:0.00}|{c.Status}"));
+                Assert.Equal(new[] { "1001|V2|25.00", "1001|V1|160.00", "KR2|V2|40.00" }, checks.Select(c => $"{c.ExtRefNbr}|{BillTests.Vendor(c.VendorID)}|{c.CuryOrigDocAmt:0.00}"));
+                Assert.Equal(new[] { "B", "B" }, checks.Skip(1).Select(c => c.Status));
                 Assert.All(checks, c => Assert.Equal("CHECK", c.PaymentMethodID));
-                Assert.Equal(new[] { $"{checks[0].RefNbr}|{Bill("R1")}|100.00", $"{checks[0].RefNbr}|{Bill("R3")}|60.00", $"{checks[1].RefNbr}|{Bill("R2")}|40.00" },
+                Assert.Equal(new[] { $"{checks[0].RefNbr}|{Bill("R4")}|25.00", $"{checks[1].RefNbr}|{Bill("R1")}|100.00", $"{checks[1].RefNbr}|{Bill("R3")}|60.00", $"{checks[2].RefNbr}|{Bill("R2")}|40.00" },
                     Rows<APAdjust>().Select(a => $"{a.AdjgRefNbr}|{a.AdjdRefNbr}|{a.CuryAdjgAmt:0.00}").OrderBy(a => a));
-                Assert.Equal(new[] { "1001|P|" + checks[0].RefNbr, "KR2|P|" + checks[1].RefNbr, "1001|P|" + checks[0].RefNbr },
+                Assert.Equal(new[] { "1001|P|" + checks[1].RefNbr, "1001|P|" + checks[1].RefNbr, "KR2|P|" + checks[2].RefNbr, "1001|P|" + checks[1].RefNbr },
                     Lines().Where(l => l.PaymentNbr == pmt.PaymentNbr).Select(l => $"{l.CheckNumber}|{l.Status}|{l.RefNbr}"));
                 Assert.Contains("2 Concur Payment Files downloaded", Logs());
                 Assert.Contains("At least one Concur Pmt failed to create a Check", Logs());
@@ -87,18 +88,18 @@ namespace bridaZo.Tests
             using (var concur = new Concur())
             {
                 var fields = Prepare(concur, CWCCInvoiceTarget.QCheck, map: m => { m.Zip = true; m.FileFilter = "pmt"; });
-                var file = Extracts.File(fields, "HDR|20260320|3", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00"));
+                var file = Extracts.File(fields, "HDR|20260320|4", Row("KR1", "V1", "1001", "100.00"), Row("KR3", "V1", "1001", "60.00"), Row("KR2", "V2", "1002", "40.00"), Row("KR4", "V2", "1001", "25.00"));
                 concur.Job("PMT1", "P0", Extracts.Zip(("pmt_0.txt", Encoding.UTF8.GetString(Extracts.File(fields, "HDR|20260320|1", Row("KR1", "V9", "1000", "10.00"))))));
                 concur.Job("PMT1", "P1.zip", Extracts.Zip(("pmt_1.txt", Encoding.UTF8.GetString(file))));
                 CWCCProcessPayments.ProcPmts(null);
 
                 var checks = Rows<APQuickCheck>().OrderBy(c => c.RefNbr).ToArray();
-                Assert.Equal(new[] { "1001|V1|160.00|CHECK|False", "1002|V2|40.00|CHECK|False" },
+                Assert.Equal(new[] { "1001|V1|160.00|CHECK|False", "1001|V2|25.00|CHECK|False", "1002|V2|40.00|CHECK|False" },
                     checks.Select(c => $"{c.ExtRefNbr}|{BillTests.Vendor(c.VendorID)}|{c.CuryOrigDocAmt:0.00}|{c.PaymentMethodID}|{c.PrintCheck}"));
                 var account = Rows<Account>().Single().AccountID;
-                Assert.Equal(new[] { "INV-KR1|100.00|1", "INV-KR3|60.00|1", "INV-KR2|40.00|1" },
+                Assert.Equal(new[] { "INV-KR1|100.00|1", "INV-KR3|60.00|1", "INV-KR4|25.00|1", "INV-KR2|40.00|1" },
                     Rows<APTran>().Where(t => t.TranType == APDocType.QuickCheck && t.AccountID == account).OrderBy(t => t.RefNbr).ThenBy(t => t.LineNbr).Select(t => $"{t.TranDesc}|{t.CuryLineAmt:0.00}|{t.Qty:0}"));
-                Assert.Equal(new[] { "E", "P", "P", "P" }, Lines().OrderBy(l => l.PaymentNbr).Select(l => l.Status));
+                Assert.Equal(new[] { "E", "P", "P", "P", "P" }, Lines().OrderBy(l => l.PaymentNbr).Select(l => l.Status));
                 Assert.Equal(new[] { "P0|E", "P1.zip|P" }, Rows<CWCCPayment>().OrderBy(p => p.PaymentNbr).Select(p => p.JobID + "|" + p.Status));
                 Assert.Contains("At least one Concur Pmt failed to create a Quick Check", Logs());
             }
