@@ -132,8 +132,8 @@ namespace bridaZo
                         break;
                     case "APBill":
                         List<APInvoice> invoices = new List<APInvoice>();
-                        // Bills are always created as a first run here, so every pending expense
-                        // is regrouped by report.
+                        // Not-processed expenses are grouped by report here; an expense set to
+                        // Updated is reprocessed, keeping its groups and their bills.
                         invoices = CreateBills(expenses, false);
                         CWCCLogEntry.AddLog("ProcExpenses", invoices.Count.ToString() + " AP Bills created.", "I", "EXPENSE");
                         break;
@@ -430,8 +430,9 @@ namespace bridaZo
         }        
         
         /// <summary>
-        /// Posts one or more AP bills per expense, one run for each line group. isReprocess keeps
-        /// existing group numbers and skips groups that already hold a processed line.
+        /// Posts one or more AP bills per expense, one run for each line group. isReprocess, or an
+        /// expense in Updated status, keeps existing group numbers and skips groups that already
+        /// hold a processed line.
         /// </summary>
         public static List<APInvoice> CreateBills(List<CWCCExpense> expenses, bool isReprocess)
         {
@@ -445,7 +446,8 @@ namespace bridaZo
             {
                 clean = true;
                 int maxgroup = 0;
-                if (!isReprocess)
+                bool reprocess = isReprocess || expense.Status == CWCCImportStatus.Updated;
+                if (!reprocess)
                     maxgroup = GroupBill(expense, ref clean);
                 else
                     maxgroup = GroupUnprocessed(expense);
@@ -459,7 +461,7 @@ namespace bridaZo
                         anyGLTransaction = true;
                         // Original runs process every group; reprocess runs skip any group that
                         // already has a processed line.
-                        if (!isReprocess || (isReprocess && !IsGroupAlreadyProcessed(expense, Group)))//we always process originals
+                        if (!reprocess || (reprocess && !IsGroupAlreadyProcessed(expense, Group)))//we always process originals
                         {
                             APInvoice _invoice = CreateBill(expense, Group, ref anyGLTransaction);
                             if (_invoice != null && anyGLTransaction)

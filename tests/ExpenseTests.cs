@@ -117,28 +117,34 @@ namespace bridaZo.Tests
         }
 
         [Fact]
-        public void APBillTargetMakesABillPerReportAndVendorAndTheScreenReprocessesAFailedOne()
+        public void APBillTargetMakesABillPerReportAndVendorAndAFailedOneIsReprocessed()
         {
             using (var concur = new Concur())
             {
                 var fields = Prepare(concur, "APBill");
                 concur.Job("EXP1", "J1", Extracts.File(fields, "header", Row("E1", "R2", "40.00", "6000", vendor: "VB"), Row("E1", "R1", "10.00", "6000"),
-                    Row("E2", "R1", "15.00", "6000"), Row("E2", "R2", "5.00", "6000", vendor: "VA"), Row("E2", "R2", "7.00", "6000", vendor: "VC")));
+                    Row("E2", "R1", "15.00", "6000"), Row("E2", "R2", "5.00", "6000", vendor: "VA"), Row("E2", "R2", "7.00", "6000", vendor: "VC"), Row("E2", "R2", "3.00", "6000", vendor: "VD")));
                 CWCCProcessExpense.ProcExpenses(null);
 
                 string Bill(APInvoice b) => $"{b.InvoiceNbr}|{BillTests.Vendor(b.VendorID)}|{b.CuryOrigDocAmt:0.00}|{b.Status}|{b.Hold}";
                 Assert.Equal("E", Rows<CWCCExpense>().Single().Status);
                 Assert.Equal(new[] { "R1|VA|25.00|H|True", "R2|VA|5.00|H|True", "R2|VB|40.00|H|True" }, Rows<APInvoice>().Select(Bill).OrderBy(b => b));
-                Assert.Equal(new[] { "3|P", "1|P", "1|P", "2|P", "4|E" }, Lines().Select(l => l.GroupNbr + "|" + l.Status));
+                Assert.Equal(new[] { "3|P", "1|P", "1|P", "2|P", "4|E", "5|E" }, Lines().Select(l => l.GroupNbr + "|" + l.Status));
                 Assert.Contains("3 AP Bills created.", Logs());
 
                 Store(new Vendor { AcctCD = "VC", VStatus = VendorStatus.Active });
                 PXGraph.CreateInstance<CWCCExpenseMaint>().reprocess.Press();
+                Assert.Equal("E", Rows<CWCCExpense>().Single().Status);
+                Assert.Equal(4, Rows<APInvoice>().Length);
+
+                Store(new Vendor { AcctCD = "VD", VStatus = VendorStatus.Active });
+                PXGraph.CreateInstance<CWCCExpenseMaint>().setReprocess.Press();
+                CWCCProcessExpense.ProcExpenses(null);
                 Assert.Equal("P", Rows<CWCCExpense>().Single().Status);
                 var bills = Rows<APInvoice>();
-                Assert.Equal(4, bills.Length);
+                Assert.Equal(5, bills.Length);
                 Assert.All(Lines(), l => Assert.Equal("P", l.Status));
-                Assert.Equal(new[] { "R2|VB|40.00|H|True", "R1|VA|25.00|H|True", "R1|VA|25.00|H|True", "R2|VA|5.00|H|True", "R2|VC|7.00|H|True" },
+                Assert.Equal(new[] { "R2|VB|40.00|H|True", "R1|VA|25.00|H|True", "R1|VA|25.00|H|True", "R2|VA|5.00|H|True", "R2|VC|7.00|H|True", "R2|VD|3.00|H|True" },
                     Lines().Select(l => Bill(bills.Single(b => b.RefNbr == l.RefNbr))));
             }
         }
