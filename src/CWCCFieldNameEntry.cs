@@ -12,9 +12,9 @@ namespace bridaZo {
     public PXSelect<CWCCFieldNames> FieldNames;
 
     /// <summary>
-    /// Inserts the default field-name lists for APBILL, CHECK and EXPENSE and saves once at the
-    /// end. Running it again inserts them again; any duplicate handling depends on the record's
-    /// keys.
+    /// Inserts the default field-name lists for APBILL, CHECK, EXPENSE and VENDSYNCH and saves
+    /// once at the end. Running it again inserts them again; any duplicate handling depends on the
+    /// record's keys.
     /// </summary>
     public void AddDefaults()
     {
@@ -153,7 +153,8 @@ namespace bridaZo {
         FieldNames.Insert(rec);
       }
 
-      // This list is filled but never inserted. It also contains "EMail" twice.
+      // The vendor field names, stored under VENDSYNCH. "EMail" is listed twice; the record's
+      // keys keep it once.
       AcuFieldNames.Add("AcctReferenceNbr");
       AcuFieldNames.Add("AddressLine1");
       AcuFieldNames.Add("AddressLine2");
@@ -182,12 +183,10 @@ namespace bridaZo {
       AcuFieldNames.Add("<AddressField>");
       AcuFieldNames.Add("<LocationField>");
 
-      // This loop goes over the expense list a second time, so the EXPENSE names are inserted
-      // twice in the cache before the save.
-      foreach (string field in expense) {
+      foreach (string field in AcuFieldNames) {
         CWCCFieldNames rec = new CWCCFieldNames();
         rec.AcuFieldName = field;
-        rec.SynchObject = "EXPENSE";
+        rec.SynchObject = "VENDSYNCH";
         FieldNames.Insert(rec);
       }
 

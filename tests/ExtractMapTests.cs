@@ -22,6 +22,7 @@ namespace bridaZo.Tests
             Assert.Equal(45, names["APBILL"]);
             Assert.Equal(32, names["CHECK"]);
             Assert.Equal(29, names["EXPENSE"]);
+            Assert.Equal(26, names["VENDSYNCH"]);
             Assert.Contains(Rows<CWCCFieldNames>(), n => n.SynchObject == "APBILL" && n.AcuFieldName == "DRCR");
         }
 
