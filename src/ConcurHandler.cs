@@ -1442,9 +1442,10 @@ namespace bridaZo
         }
 
         /// <summary>
-        /// Builds the vendor payload by string concatenation from the active vendor maps. A
-        /// constant value on a map takes precedence over the mapped ERP field. A missing address,
-        /// terms or location blocks the vendor and returns an empty string, which the caller skips.
+        /// Builds the vendor payload by string concatenation from the active vendor maps, each
+        /// value escaped for JSON. A constant value on a map takes precedence over the mapped ERP
+        /// field. A missing address, terms or location blocks the vendor and returns an empty
+        /// string, which the caller skips.
         /// A missing primary contact only logs, and the contact fields then come out empty.
         /// </summary>
         public virtual string createVendorJSON(Vendor vendor)
@@ -1490,11 +1491,11 @@ namespace bridaZo
                     var map = (CWCCVendorMap)result;
                     if (string.IsNullOrEmpty(map.ConstantValue))
                     {
-                        body = body + "\"" + map.ConcurField + "\": \"" + GetVendorFieldValue(map.AcuField, vMainAddr, vendor, vendorMainContact, vendorMainLocation, terms) + "\",\n";
+                        body = body + "\"" + map.ConcurField + "\": \"" + HttpUtility.JavaScriptStringEncode(GetVendorFieldValue(map.AcuField, vMainAddr, vendor, vendorMainContact, vendorMainLocation, terms)) + "\",\n";
                     }
                     else
                     {
-                        body = body + "\"" + map.ConcurField + "\": \"" + map.ConstantValue + "\",\n";
+                        body = body + "\"" + map.ConcurField + "\": \"" + HttpUtility.JavaScriptStringEncode(map.ConstantValue) + "\",\n";
                     }
                     fieldMappings.Add(map);
                 }

@@ -73,10 +73,10 @@ namespace bridaZo.Tests
                 CWCCProcessVendors.ProcVendors(null);
                 Assert.Equal("0 vendors updated", Logs().Last());
 
-                Rename("V1", "V1 Renamed");
+                Rename("V1", "V1 \"Renamed\"");
                 CWCCProcessVendors.ProcVendors(null);
                 Assert.Equal("1 vendors updated", Logs().Last());
-                Assert.Contains("\"Name\":\"V1 Renamed\"", Kept(concur, "V1"));
+                Assert.Contains("\"Name\":\"V1 \\\"Renamed\\\"\"", Kept(concur, "V1"));
             }
         }
 
