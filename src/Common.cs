@@ -178,9 +178,7 @@ namespace bridaZo
                         s = value.Substring(c.StripLeftChars.Value, value.Length - c.StripLeftChars.Value);
                     if (c.StripRightChars > 0 && c.StripRightChars <= s.Length)
                         s = s.Substring(0, s.Length - c.StripRightChars.Value);
-                    // RemoveThis is only checked for null; an empty value would make Replace
-                    // throw.
-                    if (c.RemoveThis != null)
+                    if (!String.IsNullOrEmpty(c.RemoveThis))
                     {
                         s = s.Replace(c.RemoveThis, "");
                     }

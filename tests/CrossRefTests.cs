@@ -31,7 +31,7 @@ namespace bridaZo.Tests
             Extracts.CrossRef("BRANCH", h => { h.UseXRefMap = true; h.OnlyProcessTheseBranches = true; }, ("B1", "MAIN"));
             Extracts.CrossRef("VENDOR", h => h.UseXRefMap = true, ("C1", "V1"));
             Extracts.CrossRef("ACCOUNT", h => { h.StripLeftChars = 2; h.StripRightChars = 1; h.RemoveThis = "-"; h.PrependWith = "A"; h.AppendWith = "Z"; });
-            Extracts.CrossRef("SUBACCOUNT", h => { h.StripLeftChars = 9; h.StripRightChars = 4; });
+            Extracts.CrossRef("SUBACCOUNT", h => { h.StripLeftChars = 9; h.StripRightChars = 4; h.RemoveThis = ""; });
             var g = new PXGraph();
             Assert.Equal("MAIN", Common.ReturnXrefValue(g, "BRANCH", "B1"));
             Assert.Equal("", Common.ReturnXrefValue(g, "BRANCH", "B9"));
