@@ -61,13 +61,13 @@ namespace bridaZo
                 CWCCBillLines plugInfoLog = (CWCCBillLines)e.Row;
                 if (plugInfoLog.Status == CWCCImportStatus.Error)
                 {
-                    // The search matches substrings, so "Line 1" also matches messages about "Line
-                    // 10"; the ordering makes the newest such entry win.
+                    // The bill number and line number are each searched with the space that
+                    // follows them, so "Line 1" does not match messages about "Line 10".
                     foreach (CWCCInfoLog cCInfoLog in new
                         PXSelect<CWCCInfoLog, Where<CWCCInfoLog.logType, Equal<Required<CWCCInfoLog.logType>>,
                         And<CWCCInfoLog.logMessage, Contains<Required<CWCCInfoLog.logMessage>>,
                         And<CWCCInfoLog.logMessage, Contains<Required<CWCCInfoLog.logMessage>>>>>,
-                        OrderBy<Desc<CWCCInfoLog.createdDateTime>>>(this).Select("E", "Bill "+plugInfoLog.BillNbr, "Line "+plugInfoLog.LineNbr.ToString()))
+                        OrderBy<Desc<CWCCInfoLog.createdDateTime>>>(this).Select("E", "Bill "+plugInfoLog.BillNbr+" ", "Line "+plugInfoLog.LineNbr.ToString()+" "))
                     {
                         plugInfoLog.ErrorMsg = cCInfoLog.LogMessage;
                         e.ReturnValue = cCInfoLog.LogMessage;

@@ -64,15 +64,17 @@ namespace bridaZo
       CWCCPaymentLines payLine = (CWCCPaymentLines)e.Row;
       if (payLine.Status == "E")
       {
-        // Shows the newest error log whose message holds both "PmtNbr <payment>" and "Line <line>"
-        // for this line. The break keeps only the first row, which is the latest because of the
-        // descending order.
+        // Shows the newest error log whose message holds both "PmtNbr <payment> " and "Line <line>"
+        // for this line, the line number not followed by another digit, so "Line 1" skips messages
+        // about "Line 10". The break keeps only the first such row, which is the latest because of
+        // the descending order.
         foreach (CWCCInfoLog infoLog in SelectFrom<CWCCInfoLog>.
           Where<CWCCInfoLog.logType.IsEqual<P.AsString>.
             And<CWCCInfoLog.logMessage.Contains<P.AsString>>.
             And<CWCCInfoLog.logMessage.Contains<P.AsString>>>.
-          OrderBy<CWCCInfoLog.createdDateTime.Desc>.View.Select(this, "E", "PmtNbr " + payLine.PaymentNbr, "Line " + payLine.LineNbr.ToString()))
+          OrderBy<CWCCInfoLog.createdDateTime.Desc>.View.Select(this, "E", "PmtNbr " + payLine.PaymentNbr + " ", "Line " + payLine.LineNbr.ToString()))
           {
+              if (System.Text.RegularExpressions.Regex.IsMatch(infoLog.LogMessage, "Line " + payLine.LineNbr + @"\d")) continue;
               // Writes the found message onto the row as well as into the return value, so the
               // displayed text and the cached field agree.
               payLine.ErrorMsg = infoLog.LogMessage;

@@ -110,6 +110,8 @@ namespace bridaZo.Tests
                 var first = Lines()[0].RefNbr;
                 Assert.Equal(first, Rows<APInvoice>().Single().RefNbr);
 
+                CWCCLogEntry.AddLog("CreateBill", "Bill BILL0001 Line 20 VendorCD 'VY' not valid", "E", "APBILL");
+                CWCCLogEntry.AddLog("CreateBill", "Bill BILL00010 Line 3 VendorCD 'VY' not valid", "E", "APBILL");
                 var g = PXGraph.CreateInstance<CWCCBillMaint>();
                 Assert.Equal("Bill BILL0001 Line 2 VendorCD 'VX' not valid", g.Lines.Cache.GetValueExt(Lines()[1], "ErrorMsg"));
                 Assert.Equal("Bill BILL0001 Line 3 Line Total Amount not valid", g.Lines.Cache.GetValueExt(Lines()[2], "ErrorMsg"));
