@@ -11,11 +11,17 @@ using PX.Data.BQL.Fluent;
 namespace bridaZo
 {
     /// <summary>
-    /// Adds sync fields to BAccount records so each account can be flagged for sync and remember
-    /// when it last synced.
+    /// Declares sync fields on BAccount records so each account can be flagged for sync and
+    /// remember when it last synced. CWCCBAccountExt declares the same fields, so this extension
+    /// stays inactive and the two do not conflict.
     /// </summary>
     public class BAccountExt : PXCacheExtension<BAccount>
     {
+        public static bool IsActive()
+        {
+            return false;
+        }
+
         #region Custom Fields
         #region Synch Flag
 
