@@ -185,9 +185,9 @@ namespace bridaZo
         {
 
             List<CWCCPayment> insertedRecords = new List<CWCCPayment>();
-            // A null map throws here, before the empty-id check below.
+            // A missing map gives no id, which the empty-id check below reports.
             CWCCExtractMap extractMap = getExtractFromSynchType("CHECK");
-            string extractid = extractMap.ConcurExtract;
+            string extractid = extractMap?.ConcurExtract;
             if (!string.IsNullOrEmpty(extractid))
             {
                 CWCCSetupMaint graphsetup = PX.Data.PXGraph.CreateInstance<CWCCSetupMaint>();
@@ -214,7 +214,7 @@ namespace bridaZo
                                         byte[] ab = getZIPFileForJob(j.file_link, lg.access_token);
                                         using (MemoryStream memstream = new MemoryStream(ab))
                                         {
-                                            ZipArchive archive = SharpCompress.Archives.Zip.ZipArchive.Open(memstream);
+                                            using ZipArchive archive = SharpCompress.Archives.Zip.ZipArchive.Open(memstream);
                                             // Every entry whose name contains FileFilter becomes
                                             // its own staging header, each with the same job id.
                                             // Entries with empty content are ignored.
@@ -222,8 +222,8 @@ namespace bridaZo
                                             {
                                                 if (zipitem.Key.Contains(extractMap.FileFilter))
                                                 {
-                                                    var entry = zipitem.OpenEntryStream();
-                                                    var reader = new StreamReader(entry);
+                                                    using var entry = zipitem.OpenEntryStream();
+                                                    using var reader = new StreamReader(entry);
                                                     var fileContent = reader.ReadToEnd();
                                                     if (!string.IsNullOrEmpty(fileContent))
                                                     {
@@ -290,8 +290,8 @@ namespace bridaZo
         {
             List<CWCCBill> insertedRecords = new List<CWCCBill>();
             CWCCExtractMap extractMap = getExtractFromSynchType("APBILL");
-            string extractid = extractMap.ConcurExtract;
-            if (!string.IsNullOrEmpty(extractid) || extractMap == null)
+            string extractid = extractMap?.ConcurExtract;
+            if (!string.IsNullOrEmpty(extractid))
             {
                 CWCCSetupMaint graphsetup = PXGraph.CreateInstance<CWCCSetupMaint>();
                 graphsetup.CWSetup.Current = SelectFrom<CWCCSetup>.View.Select(graphsetup);
@@ -317,13 +317,13 @@ namespace bridaZo
                                         byte[] ab = getZIPFileForJob(j.file_link, lg.access_token);
                                         using (MemoryStream memstream = new MemoryStream(ab))
                                         {
-                                            ZipArchive archive = SharpCompress.Archives.Zip.ZipArchive.Open(memstream);
+                                            using ZipArchive archive = SharpCompress.Archives.Zip.ZipArchive.Open(memstream);
                                             foreach (var zipitem in archive.Entries)
                                             {
                                                 if (zipitem.Key.Contains(extractMap.FileFilter))
                                                 {
-                                                    var entry = zipitem.OpenEntryStream();
-                                                    var reader = new StreamReader(entry);
+                                                    using var entry = zipitem.OpenEntryStream();
+                                                    using var reader = new StreamReader(entry);
                                                     var fileContent = reader.ReadToEnd();
                                                     if (!string.IsNullOrEmpty(fileContent))
                                                     {
