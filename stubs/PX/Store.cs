@@ -15,8 +15,6 @@ namespace PX.Data
         public PropertyInfo Prop;
         public Type Owner;
         public object[] Attrs;
-        /// <summary>The same column declared by another cache extension.</summary>
-        public List<DacField> Aliases = new List<DacField>();
         public string Name => Prop.Name;
         public bool IsKey => Attrs.OfType<PXEventSubscriberAttribute>().Any(a => a.IsKey);
         public bool IsDB => !Attrs.OfType<IUnboundField>().Any();
@@ -42,9 +40,7 @@ namespace PX.Data
                 foreach (var p in owner.GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => p.CanRead && p.CanWrite))
                 {
                     var field = new DacField { Prop = p, Owner = owner, Attrs = p.GetCustomAttributes(true) };
-                    var same = info.Fields.FirstOrDefault(f => f.Name == p.Name);
-                    if (same == null) info.Fields.Add(field);
-                    else if (same.Owner != owner && typeof(PXCacheExtension).IsAssignableFrom(owner)) same.Aliases.Add(field);
+                    if (!info.Fields.Any(f => f.Name == p.Name)) info.Fields.Add(field);
                 }
             info.Keys = info.Fields.Where(f => f.IsKey).ToList();
             return infos[t] = info;
@@ -70,12 +66,8 @@ namespace PX.Data
         public DacField Field(string name) => Fields.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
 
         object Target(object row, DacField f) => f.Owner.IsInstanceOfType(row) ? row : Extension(row, f.Owner);
-        public object Get(object row, DacField f) => f.Prop.GetValue(Target(row, f)) ?? f.Aliases.Select(a => Get(row, a)).FirstOrDefault(v => v != null);
-        public void Set(object row, DacField f, object value)
-        {
-            f.Prop.SetValue(Target(row, f), Convert(value, f.Prop.PropertyType));
-            foreach (var a in f.Aliases) Set(row, a, value);
-        }
+        public object Get(object row, DacField f) => f.Prop.GetValue(Target(row, f));
+        public void Set(object row, DacField f, object value) => f.Prop.SetValue(Target(row, f), Convert(value, f.Prop.PropertyType));
 
         public Dictionary<string, object> Values(object row, bool dbOnly = true) =>
             Fields.Where(f => !dbOnly || f.IsDB).ToDictionary(f => f.Name, f => Get(row, f));
