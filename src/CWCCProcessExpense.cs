@@ -187,7 +187,7 @@ namespace bridaZo
             try
             {
                 JournalEntry je = PXGraph.CreateInstance<JournalEntry>();
-                CWCCProcessExpense graph = (CWCCProcessExpense)PXGraph.CreateInstance<CWCCProcessExpense>();
+                CWCCProcessExpense graph = PXGraph.CreateInstance<CWCCProcessExpense>();
                 batch.Description = "Concur Expense # " + expense.ExpenseNbr;
 
                 batch = je.BatchModule.Insert(batch);
@@ -512,7 +512,7 @@ namespace bridaZo
             {
                 APInvoiceEntry apEntry = PXGraph.CreateInstance<APInvoiceEntry>();
 
-                CWCCProcessBills graph = (CWCCProcessBills)PXGraph.CreateInstance<CWCCProcessBills>();
+                CWCCProcessBills graph = PXGraph.CreateInstance<CWCCProcessBills>();
                 string vendorname = "";
                 decimal? totalamount = 0;
                 decimal amt;

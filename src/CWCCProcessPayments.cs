@@ -350,7 +350,7 @@ namespace bridaZo
 				// omits.
 				if (e.GetType().FullName == "PX.Data.PXOuterException")
 				{
-					PXOuterException eo = (PXOuterException)(object)e;
+					PXOuterException eo = (PXOuterException)e;
 					foreach (string s in eo.InnerMessages)
 					{
 						addlerrs = addlerrs + s + " ";
@@ -562,7 +562,7 @@ namespace bridaZo
 				string addlerrs = "";
 				if (e.GetType().FullName == "PX.Data.PXOuterException")
 				{
-					PXOuterException eo = (PXOuterException)(object)e;
+					PXOuterException eo = (PXOuterException)e;
 					foreach (string s in eo.InnerMessages)
 					{
 						addlerrs = addlerrs + s + " ";

@@ -912,7 +912,7 @@ namespace bridaZo
                             // SkipLine is recomputed on each such line.
                             if (enablemultibranch == true)
                             {
-                                newLine.Branch = safeField(f1[(int)branchidx], 50, verbose);
+                                newLine.Branch = safeField(f1[branchidx], 50, verbose);
                                 newLine.Branch = Common.ReturnXrefValue(ccPMtMaint, "BRANCH", newLine.Branch);
                                 if (newLine.Branch == "")
                                 {
@@ -1127,7 +1127,7 @@ namespace bridaZo
                             CWCCBillLines newLine = new CWCCBillLines();
                             if (enablemultibranch == true)
                             {
-                                newLine.Branch = safeField(f1[(int)branchidx], 50, verbose);
+                                newLine.Branch = safeField(f1[branchidx], 50, verbose);
                                 newLine.Branch = Common.ReturnXrefValue(ccBillMaint, "BRANCH", newLine.Branch);
                                 if (newLine.Branch == "")
                                 {
