@@ -40,13 +40,12 @@ namespace bridaZo {
       // Rows with no synch object are deleted. Finding any row that has one cancels the default
       // insert, so defaults load only when no defined extract exists.
       foreach (CWCCExtractMap row in Extracts.Select()) {
-        CWCCExtractMap data = row;
-        if (data.SynchObject != null) {
+        if (row.SynchObject != null) {
           doInsert = false;
           break;
         }
 
-        Extracts.Cache.Delete(data);
+        Extracts.Cache.Delete(row);
       }
 
       if (doInsert) {

@@ -394,8 +394,6 @@ namespace bridaZo
             string returnValue = "";
             string vendorBody = "";
             int success = 0;
-            List<BAccount> SynchRecordList = new List<BAccount>();
-            List<BAccount> badVendors = new List<BAccount>();
             CWCCSetupMaint graphsetup = PX.Data.PXGraph.CreateInstance<CWCCSetupMaint>();
             graphsetup.CWSetup.Current = SelectFrom<CWCCSetup>.View.Select(graphsetup);
             try
@@ -419,7 +417,6 @@ namespace bridaZo
                                 status = sendVendor(vendorBody, graphsetup.CWSetup.Current, lg.access_token, true, synchOption);
                             if (status)
                             {
-                                badVendors.Add(vendor);
                                 // Runs only after a send returned true, so a failed send leaves
                                 // the vendor to be inserted or updated again on the next run.
                                 UpdateSynchInfo(vendor);
@@ -1485,7 +1482,6 @@ namespace bridaZo
             }
             if (blocked == false)
             {
-                List<CWCCVendorMap> fieldMappings = new List<CWCCVendorMap>();
                 foreach (PXResult<CWCCVendorMap> result in SelectFrom<CWCCVendorMap>.Where<CWCCVendorMap.active.IsEqual<True>>.View.Select(graphVendMaint))
                 {
                     var map = (CWCCVendorMap)result;
@@ -1497,7 +1493,6 @@ namespace bridaZo
                     {
                         body = body + "\"" + map.ConcurField + "\": \"" + HttpUtility.JavaScriptStringEncode(map.ConstantValue) + "\",\n";
                     }
-                    fieldMappings.Add(map);
                 }
                 // Cuts the text from the last comma onward, which removes the ",\n" after the
                 // final field so the closing brackets form valid JSON.
