@@ -58,19 +58,19 @@ namespace bridaZo
         {
             if (e.Row != null)
             {
-                CWCCBillLines plugInfoLog = (CWCCBillLines)e.Row;
-                if (plugInfoLog.Status == CWCCImportStatus.Error)
+                CWCCBillLines billLine = (CWCCBillLines)e.Row;
+                if (billLine.Status == CWCCImportStatus.Error)
                 {
                     // The bill number and line number are each searched with the space that
                     // follows them, so "Line 1" does not match messages about "Line 10".
-                    foreach (CWCCInfoLog cCInfoLog in new
+                    foreach (CWCCInfoLog infoLog in new
                         PXSelect<CWCCInfoLog, Where<CWCCInfoLog.logType, Equal<Required<CWCCInfoLog.logType>>,
                         And<CWCCInfoLog.logMessage, Contains<Required<CWCCInfoLog.logMessage>>,
                         And<CWCCInfoLog.logMessage, Contains<Required<CWCCInfoLog.logMessage>>>>>,
-                        OrderBy<Desc<CWCCInfoLog.createdDateTime>>>(this).Select("E", "Bill "+plugInfoLog.BillNbr+" ", "Line "+plugInfoLog.LineNbr.ToString()+" "))
+                        OrderBy<Desc<CWCCInfoLog.createdDateTime>>>(this).Select("E", "Bill "+billLine.BillNbr+" ", "Line "+billLine.LineNbr.ToString()+" "))
                     {
-                        plugInfoLog.ErrorMsg = cCInfoLog.LogMessage;
-                        e.ReturnValue = cCInfoLog.LogMessage;
+                        billLine.ErrorMsg = infoLog.LogMessage;
+                        e.ReturnValue = infoLog.LogMessage;
                         // Only the newest matching entry is used.
                         break;
                     }

@@ -160,19 +160,19 @@ PXUIFieldAttribute.SetEnabled<CWCCExpense.downloadDate>(e.Cache, e.Row, SetupRec
         return;
       }
 
-      CWCCExpenseLines T = (CWCCExpenseLines)e.Row;
+      CWCCExpenseLines expenseLine = (CWCCExpenseLines)e.Row;
       // Only lines in error status look up a message. The search finds error-type log entries that
       // contain both "Expense <nbr> " and "Line <nbr> ", newest first, and uses the first match.
-      if (T.Status == "E") {
+      if (expenseLine.Status == "E") {
         PXResultset<CWCCInfoLog> rs =
           SelectFrom<CWCCInfoLog>.Where<CWCCInfoLog.logType.IsEqual<P.AsString>
             .And<CWCCInfoLog.logMessage.Contains<P.AsString>>
             .And<CWCCInfoLog.logMessage.Contains<P.AsString>>>
             .OrderBy<CWCCInfoLog.createdDateTime.Desc>.View.Select(
-            this, "E", "Expense " + T.ExpenseNbr + " ", "Line " + T.LineNbr + " ");
-        foreach (CWCCInfoLog Row in rs) {
-          T.ErrorMsg = Row.LogMessage;
-          e.ReturnValue = Row.LogMessage;
+            this, "E", "Expense " + expenseLine.ExpenseNbr + " ", "Line " + expenseLine.LineNbr + " ");
+        foreach (CWCCInfoLog infoLog in rs) {
+          expenseLine.ErrorMsg = infoLog.LogMessage;
+          e.ReturnValue = infoLog.LogMessage;
           break;
         }
       }

@@ -1512,11 +1512,10 @@ namespace bridaZo
         /// </summary>
         public virtual string GetVendorFieldValue(string acuField, Address addr, Vendor vendor, Contact contact, Location location, Terms terms)
         {
-            bool hascontact = false;
+            bool noContact = false;
             string returnValue = "";
-            // The flag is true when there is no contact, and it makes the contact cases below
-            // return empty strings.
-            if (contact == null) hascontact = true;
+            // Without a contact, the contact cases below return empty strings.
+            if (contact == null) noContact = true;
             switch (acuField.ToUpper())
             {
                 case "ADDRESSLINE1":
@@ -1532,16 +1531,16 @@ namespace bridaZo
                     returnValue = addr.CountryID;
                     break;
                 case "EMAIL":
-                    returnValue = hascontact ? "" : contact.EMail;
+                    returnValue = noContact ? "" : contact.EMail;
                     break;
                 case "FIRSTNAME":
-                    returnValue = hascontact ? "" : contact.FirstName;
+                    returnValue = noContact ? "" : contact.FirstName;
                     break;
                 case "LASTNAME":
-                    returnValue = hascontact ? "" : contact.LastName;
+                    returnValue = noContact ? "" : contact.LastName;
                     break;
                 case "PHONE1":
-                    returnValue = hascontact ? "" : contact.Phone1;
+                    returnValue = noContact ? "" : contact.Phone1;
                     break;
                 case "POSTALCODE":
                     returnValue = addr.PostalCode;
